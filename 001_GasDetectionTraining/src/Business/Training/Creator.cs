@@ -1,0 +1,12 @@
+namespace GasDetectionTraining.Business.Training
+{
+    /// <summary>
+    /// Origin of a training item.
+    /// </summary>
+    public enum Creator
+    {
+        Galrodor,
+        User
+    }
+
+}

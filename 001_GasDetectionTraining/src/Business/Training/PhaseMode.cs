@@ -1,0 +1,7 @@
+namespace GasDetectionTraining.Business.Training
+{
+    /// <summary>
+    /// Picks between the current and the following phase.
+    /// </summary>
+    public enum PhaseMode { Actual, Next }
+}

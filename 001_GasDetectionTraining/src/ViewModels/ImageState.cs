@@ -1,0 +1,10 @@
+namespace GasDetectionTraining.ViewModels
+{
+    /// <summary>
+    /// Visual state of a displayed image.
+    /// </summary>
+    public enum ImageState
+    {
+        Normal, Alarm, Alive, Warning
+    }
+}

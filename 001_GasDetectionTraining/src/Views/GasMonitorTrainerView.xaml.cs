@@ -1,0 +1,40 @@
+using System;
+using GasDetectionTraining.ViewModels;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace GasDetectionTraining.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class GasMonitorTrainerView : ContentPage, IDisposable
+    {
+        public GasMonitorTrainerView()
+        {
+            InitializeComponent();
+        }
+
+        public void Dispose()
+        {
+            // The lookups and disposals run later on the main thread, after BindingContext and
+            // Content below have already been cleared, so they must still resolve the two
+            // behaviors by name then.
+            Device.BeginInvokeOnMainThread(() =>{
+                this.FindByName<Xfvvm.Behaviors.ItemsSourceBehavior>("BehaviorOne").Dispose();
+                this.FindByName<Xfvvm.Behaviors.ItemsSourceBehavior>("BehaviorTwo").Dispose();
+            });
+
+            BindingContext = null;
+            Content = null;
+        }
+
+
+        protected override bool OnBackButtonPressed()
+        {
+            var viewModel = BindingContext as GasMonitorTrainerViewModel;
+            // Training is finished before the base handler runs, so the session ends whatever the
+            // base returns.
+            viewModel.FinishTraining.Execute(null);
+            return base.OnBackButtonPressed();
+        }
+    }
+}

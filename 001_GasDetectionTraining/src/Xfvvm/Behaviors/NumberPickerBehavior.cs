@@ -1,0 +1,17 @@
+namespace GasDetectionTraining.Xfvvm.Behaviors
+{
+    /// <summary>
+    /// Which part of a number the picker edits.
+    /// </summary>
+    internal enum NumberPickerLocation
+    {
+        Number,
+        Decimal
+    }
+
+    internal enum PickerState
+    {
+        Idle,
+        Interaction
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+
+namespace GasDetectionTraining.Xfvvm
+{
+    /// <summary>
+    /// Hook for a page becoming active.
+    /// </summary>
+    public interface IHandleActivated
+    {
+        void OnActivated();
+
+        event Action Activated;
+    }
+}

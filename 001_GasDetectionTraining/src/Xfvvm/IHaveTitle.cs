@@ -1,0 +1,10 @@
+namespace GasDetectionTraining.Xfvvm
+{
+    /// <summary>
+    /// Title shown for a view model.
+    /// </summary>
+    public interface IHaveTitle
+    {
+        string Title { get; }
+    }
+}
