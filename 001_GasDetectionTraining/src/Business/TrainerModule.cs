@@ -3,6 +3,7 @@ using GasDetectionTraining.Business.Communication.DataTransfer;
 using GasDetectionTraining.Business.Domain;
 using GasDetectionTraining.Business.Training;
 using GasDetectionTraining.Extensions;
+using TaskExtensions = GasDetectionTraining.Extensions.TaskExtensions;
 using GasDetectionTraining.Platform;
 using GasDetectionTraining.Tasks;
 using System;

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 
 using GasDetectionTraining.Business.Domain;
 using GasDetectionTraining.Extensions;
+using TaskExtensions = GasDetectionTraining.Extensions.TaskExtensions;
 using GasDetectionTraining.Platform;
 
 using Xamarin.Forms;

@@ -35,7 +35,7 @@ namespace GasDetectionTraining.ViewModels
             _providedGasMonitors.Clear();
             _customGasMonitors.Clear();
             // System-created monitors go to the provided group and all others to the custom group.
-            gasMonitors.Apply(monitor => (monitor.Creator == GasMonitorCreator.System ? _providedGasMonitors : _customGasMonitors).Add(new GasMonitorWrapper(this, monitor)));
+            gasMonitors.Apply(monitor => (monitor.Creator == Creator.Galrodor ? _providedGasMonitors : _customGasMonitors).Add(new GasMonitorWrapper(this, monitor)));
             // Custom monitors are listed first, and an empty group is left out of the list.
             if (_customGasMonitors.Count > 0) _gasMonitors.Add(_customGasMonitors);
             if (_providedGasMonitors.Count > 0) _gasMonitors.Add(_providedGasMonitors);

@@ -53,7 +53,7 @@ namespace GasDetectionTraining.ViewModels
             _customScenarios.Clear();
             _scenarios.Clear();
             // The scenarios are split by creator the same way as the gas monitors.
-            scenarios.Apply(scenario => (scenario.Creator == ScenarioCreator.System ? _providedScenarios : _customScenarios).Add(new ScenarioWrapper(this, scenario)));
+            scenarios.Apply(scenario => (scenario.Creator == Creator.Galrodor ? _providedScenarios : _customScenarios).Add(new ScenarioWrapper(this, scenario)));
             if (_customScenarios.Count > 0) _scenarios.Add(_customScenarios);
             if (_providedScenarios.Count > 0) _scenarios.Add(_providedScenarios);
             // The direct entry is always the last group, even when there are no scenarios.
@@ -98,7 +98,7 @@ namespace GasDetectionTraining.ViewModels
             Scenario = scenario;
             // A null scenario is the direct entry. System scenarios all share the demo label
             // rather than their own names.
-            Name = scenario == null ? Translation.ChooseScenarioEditor_Label_Direct : scenario.Creator == ScenarioCreator.System ? Translation.ChooseScenarioEditor_Name_DemoScenario : scenario.Name;
+            Name = scenario == null ? Translation.ChooseScenarioEditor_Label_Direct : scenario.Creator == Creator.Galrodor ? Translation.ChooseScenarioEditor_Name_DemoScenario : scenario.Name;
             Choose = new Command(() => {
                 parent.ChosenScenario = scenario;
             });

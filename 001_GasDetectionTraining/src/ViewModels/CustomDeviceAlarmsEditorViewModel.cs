@@ -1,6 +1,5 @@
 using System;
 using GasDetectionTraining.Business.Domain;
-using GasDetectionTraining.Util;
 using GasDetectionTraining.Xfvvm;
 using GasDetectionTraining.Extensions;
 using Xamarin.Forms;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using GasDetectionTraining.Business.Domain;
-using GasDetectionTraining.Util;
 using GasDetectionTraining.Xfvvm;
 using GasDetectionTraining.Extensions;
 using System.Collections.ObjectModel;

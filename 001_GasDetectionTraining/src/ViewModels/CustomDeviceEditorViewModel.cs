@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using GasDetectionTraining.Business.Domain;
 using GasDetectionTraining.Business.Training;
-using GasDetectionTraining.Util;
 using GasDetectionTraining.Xfvvm;
 using GasDetectionTraining.Extensions;
 using System.Collections.ObjectModel;

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
 using GasDetectionTraining.Business.Domain;
-using GasDetectionTraining.Business.Services;
 using GasDetectionTraining.BusinessIntelligence;
 using GasDetectionTraining.Extensions;
 using GasDetectionTraining.Resources.Translations;

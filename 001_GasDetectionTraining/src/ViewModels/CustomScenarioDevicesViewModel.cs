@@ -68,7 +68,7 @@ namespace GasDetectionTraining.ViewModels
             // Any creator other than ProvidedByGda goes into the custom group.
             gasMonitors.Apply(monitor =>
             {
-                (monitor.Creator == CreatorType.ProvidedByGda ? _providedGasMonitors : _customGasMonitors).Add(new GasMonitorWrapper(this, monitor));
+                (monitor.Creator == Creator.Galrodor ? _providedGasMonitors : _customGasMonitors).Add(new GasMonitorWrapper(this, monitor));
             });
 
             // Don't add empty groups

@@ -263,89 +263,89 @@ namespace GasDetectionTraining.ViewModels
             {
                 case GasMonitorType.Xam2500:
                     GasDeviceType = DeviceBaseType.Xam;
-                    NormalImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_2500_normal.png", null);
-                    AlarmImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_2500_alarm.png", null);
+                    NormalImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_2500_normal.png", typeof(App).Assembly);
+                    AlarmImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_2500_alarm.png", typeof(App).Assembly);
                     break;
                 case GasMonitorType.Xam2800:
                     GasDeviceType = DeviceBaseType.Xam2800And5800;
-                    NormalImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_2800_normal.png", null);
-                    AlarmImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_2800_alarm.png", null);
+                    NormalImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_2800_normal.png", typeof(App).Assembly);
+                    AlarmImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_2800_alarm.png", typeof(App).Assembly);
                     break;
                 case GasMonitorType.Xam5000:
                     GasDeviceType = DeviceBaseType.Xam;
-                    NormalImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_5000_normal.png", null);
-                    AlarmImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_5000_alarm.png", null);
+                    NormalImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_5000_normal.png", typeof(App).Assembly);
+                    AlarmImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_5000_alarm.png", typeof(App).Assembly);
                     break;
                 case GasMonitorType.Xam5600:
                     GasDeviceType = DeviceBaseType.Xam;
-                    NormalImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_5600_normal.png", null);
-                    AlarmImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_5600_alarm.png", null);
+                    NormalImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_5600_normal.png", typeof(App).Assembly);
+                    AlarmImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_5600_alarm.png", typeof(App).Assembly);
                     break;
                 case GasMonitorType.Xam5800:
                     GasDeviceType = DeviceBaseType.Xam2800And5800;
-                    NormalImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_5800_normal.png", null);
-                    AlarmImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_5800_alarm.png", null);
+                    NormalImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_5800_normal.png", typeof(App).Assembly);
+                    AlarmImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_5800_alarm.png", typeof(App).Assembly);
                     break;
                 case GasMonitorType.Xam7000:
                     GasDeviceType = DeviceBaseType.Xam7000;
-                    NormalImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_7000_normal.png", null);
-                    AlarmImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_7000_alarm.png", null);
-                    ZoomInImageSource = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Misc.zoom_in.png", null);
-                    ZoomOutImageSource = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Misc.zoom_out.png", null);
+                    NormalImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_7000_normal.png", typeof(App).Assembly);
+                    AlarmImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_7000_alarm.png", typeof(App).Assembly);
+                    ZoomInImageSource = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Misc.zoom_in.png", typeof(App).Assembly);
+                    ZoomOutImageSource = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Misc.zoom_out.png", typeof(App).Assembly);
                     ZoomImageSource = ZoomInImageSource;
                     break;
                 case GasMonitorType.Pac5500:
                     GasDeviceType = DeviceBaseType.Pac;
-                    NormalImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.pac_5500_normal.png", null);
-                    AlarmImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.pac_5500_alarm.png", null);
+                    NormalImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.pac_5500_normal.png", typeof(App).Assembly);
+                    AlarmImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.pac_5500_alarm.png", typeof(App).Assembly);
                     break;
                 case GasMonitorType.Pac6000:
                     GasDeviceType = DeviceBaseType.PacFl;
-                    NormalImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.pac_6000_normal.png", null);
-                    AlarmImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.pac_6000_alarm.png", null);
-                    AliveImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.pac_6000_alive.png", null);
+                    NormalImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.pac_6000_normal.png", typeof(App).Assembly);
+                    AlarmImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.pac_6000_alarm.png", typeof(App).Assembly);
+                    AliveImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.pac_6000_alive.png", typeof(App).Assembly);
                     break;
                 case GasMonitorType.Pac6500:
                     GasDeviceType = DeviceBaseType.PacFl;
                     // Pac6500 uses the black variant of the 8000 artwork.
-                    NormalImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.pac_8000_black_normal.png", null);
-                    AlarmImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.pac_8000_black_alarm.png", null);
-                    AliveImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.pac_8000_black_alive.png", null);
+                    NormalImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.pac_8000_black_normal.png", typeof(App).Assembly);
+                    AlarmImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.pac_8000_black_alarm.png", typeof(App).Assembly);
+                    AliveImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.pac_8000_black_alive.png", typeof(App).Assembly);
                     break;
                 // Pac8000 and Pac8500 share the same images and differ only in the visibility
                 // flags.
                 case GasMonitorType.Pac8000:
                 case GasMonitorType.Pac8500:
                     GasDeviceType = DeviceBaseType.PacFl;
-                    NormalImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.pac_8000_normal.png", null);
-                    AlarmImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.pac_8000_alarm.png", null);
-                    AliveImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.pac_8000_alive.png", null);
+                    NormalImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.pac_8000_normal.png", typeof(App).Assembly);
+                    AlarmImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.pac_8000_alarm.png", typeof(App).Assembly);
+                    AliveImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.pac_8000_alive.png", typeof(App).Assembly);
                     break;
                 case GasMonitorType.Pac7000:
                     GasDeviceType = DeviceBaseType.Pac;
-                    NormalImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.pac_7000_normal.png", null);
-                    AlarmImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.pac_7000_alarm.png", null);
+                    NormalImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.pac_7000_normal.png", typeof(App).Assembly);
+                    AlarmImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.pac_7000_alarm.png", typeof(App).Assembly);
                     break;
                 case GasMonitorType.Xam3500:
                     GasDeviceType = DeviceBaseType.Xam8000and3500;
-                    NormalImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_3500_normal.png", null);
-                    AlarmImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_3500_alarm.png", null);
-                    AliveImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_3500_alive.png", null);
-                    WarningImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_3500_warning.png", null);
-                    AcknolageImageXam3500_8000 = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Misc.Xam3500_8000_btn_ok.png", null);
-                    ZoomInImageSource = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Misc.zoom_in.png", null);
-                    ZoomOutImageSource = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Misc.zoom_out.png", null);
+                    NormalImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_3500_normal.png", typeof(App).Assembly);
+                    AlarmImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_3500_alarm.png", typeof(App).Assembly);
+                    AliveImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_3500_alive.png", typeof(App).Assembly);
+                    WarningImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_3500_warning.png", typeof(App).Assembly);
+                    AcknolageImageXam3500_8000 = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Misc.Xam3500_8000_btn_ok.png", typeof(App).Assembly);
+                    ZoomInImageSource = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Misc.zoom_in.png", typeof(App).Assembly);
+                    ZoomOutImageSource = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Misc.zoom_out.png", typeof(App).Assembly);
                     ZoomImageSource = ZoomInImageSource;
                     break;
                 case GasMonitorType.Xam8000:
                     GasDeviceType = DeviceBaseType.Xam8000and3500;
-                    NormalImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_8000_normal.png", null);
-                    AlarmImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_8000_alarm.png", null);
-                    AliveImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_8000_alive.png", null);
-                    WarningImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_8000_warning.png", null);
-                    AcknolageImageXam3500_8000 = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Misc.Xam3500_8000_btn_ok.png", null);
-                    ZoomInImageSource = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Misc.zoom_in.png", null);
-                    ZoomOutImageSource = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Misc.zoom_out.png", null);
+                    NormalImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_8000_normal.png", typeof(App).Assembly);
+                    AlarmImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_8000_alarm.png", typeof(App).Assembly);
+                    AliveImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_8000_alive.png", typeof(App).Assembly);
+                    WarningImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_8000_warning.png", typeof(App).Assembly);
+                    AcknolageImageXam3500_8000 = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Misc.Xam3500_8000_btn_ok.png", typeof(App).Assembly);
+                    ZoomInImageSource = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Misc.zoom_in.png", typeof(App).Assembly);
+                    ZoomOutImageSource = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Misc.zoom_out.png", typeof(App).Assembly);
                     ZoomImageSource = ZoomInImageSource;
                     break;
             }

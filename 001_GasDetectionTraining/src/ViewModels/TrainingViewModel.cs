@@ -89,8 +89,8 @@ namespace GasDetectionTraining.ViewModels
 
 
             var businessLogic = new TrainerModule(
-                tcpListener: DependencyService.Get<ITcpListener>(DependencyFetchTarget.NewInstance),
-                udpBroadcaster: DependencyService.Get<IUdpBroadcaster>(DependencyFetchTarget.NewInstance));
+                listener: DependencyService.Get<ITcpListener>(DependencyFetchTarget.NewInstance),
+                broadcaster: DependencyService.Get<IUdpBroadcaster>(DependencyFetchTarget.NewInstance));
 
             var gasMonitorTrainer = new GasMonitorTrainerViewModel();
 

@@ -3,6 +3,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using GasDetectionTraining.Business.Domain;
 using GasDetectionTraining.Extensions;
+using TaskExtensions = GasDetectionTraining.Extensions.TaskExtensions;
 using GasDetectionTraining.Platform;
 using GasDetectionTraining.ViewModels;
 using Xamarin.Forms;

@@ -1,4 +1,4 @@
-using System.Windows.Input; using GasDetectionTraining.Controls; using GasDetectionTraining.Xfvvm.ViewModels; using GasDetectionTraining.Xfvvm.Services; using GasDetectionTraining.Helpers; using GasDetectionTraining.Xfvvm.Localization; using GasDetectionTraining.Xfvvm.Behaviors; using Xamarin.Forms; using System.Threading.Tasks;
+using System.Windows.Input; using GasDetectionTraining.Controls; using GasDetectionTraining.Xfvvm.Localization; using GasDetectionTraining.Xfvvm.Behaviors; using Xamarin.Forms; using System.Threading.Tasks;
 using Xamarin.Forms.Xaml;
 using GasDetectionTraining.Xfvvm.Converters;
 

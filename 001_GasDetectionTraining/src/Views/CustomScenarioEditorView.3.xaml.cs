@@ -118,10 +118,8 @@ namespace GasDetectionTraining.Views
                 {
                     foreach (var parent in parentValues)
                     {
-                        var provider = parent as IResourcesProvider;
-                        // IsResourcesCreated is checked first so that a parent whose dictionary
-                        // was never created is skipped without reading Resources.
-                        if (provider != null && provider.IsResourcesCreated && provider.Resources.TryGetValue(key, out var value))
+                        var provider = parent as VisualElement;
+                        if (provider != null && provider.Resources.TryGetValue(key, out var value))
                             return value;
                     }
                 }

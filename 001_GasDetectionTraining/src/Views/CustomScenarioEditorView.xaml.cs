@@ -10,6 +10,17 @@ namespace GasDetectionTraining.Views
             InitializeComponent();
         }
 
+        // The row templates of the editor list; the gas row builder looks its resources up in
+        // this page.
+        private object LoadGasTemplate() => new bg { parentValues = new object[] { this } }.LoadDataTemplate();
+
+        private object LoadAlarmTemplate() => new CustomScenarioEditorAlarmRow();
+
+        private sealed partial class bg
+        {
+            internal object[] parentValues;
+        }
+
         /// <summary>
         /// Hardware back sets the view model's flag so the editor may be opened again, then keeps
         /// default back navigation.

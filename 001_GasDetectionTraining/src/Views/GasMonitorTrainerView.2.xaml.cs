@@ -2,18 +2,15 @@ using System;
 using System.Diagnostics;
 
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 
 using GasDetectionTraining.ViewModels;
-using GasDetectionTraining.Models;
-using GasDetectionTraining.Messages;
 using GasDetectionTraining.Services;
-using GasDetectionTraining.Managers;
 using Microsoft.AppCenter.Crashes;
 using Newtonsoft.Json;
 using System.Threading.Tasks;
 using GasDetectionTraining.Business;
-using GasDetectionTraining.Xfvvm.Services;
 using GasDetectionTraining.Xfvvm.Behaviors;
 using GasDetectionTraining.Xfvvm.Localization;
 using System.Threading;
@@ -23,7 +20,6 @@ using GasDetectionTraining.Business.Domain;
 namespace GasDetectionTraining.Views {
     public partial class GasMonitorTrainerView : ContentPage, IDisposable {
         GasMonitorTrainerViewModel _viewModel = null;
-        GasMonitorModel _model = null;
         bool _exited = false;
 
         bool disposedValue = false;
@@ -34,95 +30,6 @@ namespace GasDetectionTraining.Views {
         /// </summary>
         ItemsSourceBehavior BehaviorOne;
         ItemsSourceBehavior BehaviorTwo;
-
-        /// <summary>
-        /// Both the view model and the model come from the view model manager; if either is missing
-        /// the error is only tracked, leaving the fields null and later handlers throwing into
-        /// their own catch blocks.
-        /// </summary>
-        public GasMonitorTrainerView() {
-            try {
-                InitializeComponent();
-                var vmm = DependencyService.Get<IViewModelManager>();
-                _viewModel = vmm.Get<GasMonitorTrainerViewModel>() as GasMonitorTrainerViewModel;
-                if (_viewModel == null) throw new ApplicationException();
-                // Index 1 fetches the GasMonitorModel paired with this view model;
-                // OnBackButtonPressed reads its CurrentPhase.
-                _model = vmm.Get<GasMonitorTrainerViewModel>(1) as GasMonitorModel;
-                if (_model == null) throw new ApplicationException();
-                this.BindingContext = _viewModel;
-                this.Title = GasDetectionTraining.Resources.GasMonitorTraining_Title.Translation();
-            }
-            catch (Exception ex) {
-                Crashes.TrackError(ex);
-                Debug.WriteLine($"Exception: {ex.Message}");
-            }
-        }
-
-        /// <summary>
-        /// Every time the page appears it is reset to live readings, so a scenario view is never
-        /// restored on return.
-        /// </summary>
-        protected override void OnAppearing() {
-            try {
-                _viewModel.RestoreToLiveMode();
-                base.OnAppearing();
-            }
-            catch (Exception ex) {
-                Crashes.TrackError(ex);
-                Debug.WriteLine($"Exception: {ex.Message}");
-            }
-        }
-
-        /// <summary>
-        /// Disposal is deferred by 200 ms on a background task; the phase is cancelled only when
-        /// the page was left through the back button, which sets _exited.
-        /// </summary>
-        protected override void OnDisappearing() {
-            try {
-                Task.Factory.StartNew(async () => {
-                    if(_exited) {
-                        _viewModel.CancelPhase();
-                    }
-                    await Task.Delay(200);
-                    this.Dispose();
-                });
-                base.OnDisappearing();
-            }
-            catch (Exception ex) {
-                Crashes.TrackError(ex);
-                Debug.WriteLine($"Exception: {ex.Message}");
-            }
-        }
-
-        /// <summary>
-        /// Marks the page as left so OnDisappearing cancels the phase; a running phase is finished
-        /// first, then the monitor is deselected and the stack popped to root. Returning true stops
-        /// the default back navigation, since the continuation does the popping itself.
-        /// </summary>
-        protected override bool OnBackButtonPressed() {
-            try {
-                Task.Factory.StartNew(() => {
-                    _exited = true;
-                    if (_model.CurrentPhase != null) {
-                        _viewModel.FinishPhase();
-                        Thread.Sleep(200);
-                    }
-                }).ContinueWith((t) => {
-                    var gmm = DependencyService.Get<IGasMonitorManager>();
-                    gmm.SelectGasMonitor(null);
-                    _viewModel.FinishPhase();
-                    Thread.Sleep(200);
-                    _ = Navigation.PopToRootAsync();
-                });
-                return true;
-            }
-            catch (Exception ex) {
-                Crashes.TrackError(ex);
-                Debug.WriteLine($"Exception: {ex.Message}");
-            }
-            return base.OnBackButtonPressed();
-        }
 
         void InitializeComponent() {
             var resources = new ResourceDictionary();
@@ -290,6 +197,12 @@ namespace GasDetectionTraining.Views {
             root.Children.Add(liveLayout);
             root.Children.Add(scenarioLayout);
             Content = root;
+
+            // Dispose finds the two behaviors by name.
+            INameScope nameScope = new NameScope();
+            NameScope.SetNameScope(this, nameScope);
+            nameScope.RegisterName("BehaviorOne", BehaviorOne);
+            nameScope.RegisterName("BehaviorTwo", BehaviorTwo);
         }
 
         ToolbarItem CreateMenuItem(string textKey, int priority, string commandPath, string icon) {

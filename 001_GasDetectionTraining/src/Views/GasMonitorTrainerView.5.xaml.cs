@@ -3,42 +3,14 @@ using System.Threading.Tasks;
 using GasDetectionTraining.Business.Domain;
 using GasDetectionTraining.Xfvvm.Localization;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 
 namespace GasDetectionTraining.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     [Preserve]
     public partial class GasMonitorTrainerView : Xamarin.Forms.ContentPage, IDisposable
     {
-        public GasMonitorTrainerView()
-        {
-            InitializeComponent();
-        }
-
-        /// <summary>
-        /// The override of OnDisappearing. The overrided methed invokes the base class one 
-        /// and then the the local method ExecuteOnDisappearing.
-        /// </summary>
-        protected override void OnDisappearing()
-        {
-            base.OnDisappearing();
-            // Fire-and-forget: the page returns at once and any exception thrown by
-            // ExecuteOnDisappearing is not observed here.
-            _ = Task.Run(async () => await ExecuteOnDisappearing());
-        }
-
-        /// <summary>
-        /// The override of OnAppearing. This method does not invoke the base class one
-        /// and invokes the the local method ExecuteOnAppearing.
-        /// </summary>
-        protected override void OnAppearing()
-        {
-            // Runs on a thread-pool thread, so ExecuteOnAppearing must marshal any UI change back
-            // to the main thread.
-            _ = Task.Run(async () => await ExecuteOnAppearing());
-        }
-
         /// <summary>
         /// Builds the row of the alarm: a caption on the left and the warning, error
         /// and battery images on the right, bound to the actual alarm of the item.

@@ -8,6 +8,9 @@ namespace GasDetectionTraining.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class GasMonitorTrainerView : ContentPage, IDisposable
     {
+        /// <summary>
+        /// The page's bindings resolve against a BindingContext assigned elsewhere, not here.
+        /// </summary>
         public GasMonitorTrainerView()
         {
             InitializeComponent();
@@ -27,6 +30,26 @@ namespace GasDetectionTraining.Views
             Content = null;
         }
 
+
+        // The row templates of the live and the scenario list; the nested builders look their
+        // resources up in this page.
+        private object LoadLiveGasTemplate() => new bj { parentValues = new object[] { this } }.LoadDataTemplate();
+
+        private object LoadLiveAlarmTemplate() => LoadAlarmDataTemplate();
+
+        private object LoadScenarioGasTemplate() => new GasMonitorTrainerScenarioGasRow();
+
+        private object LoadScenarioAlarmTemplate() => new bm { parentValues = new object[] { this } }.LoadDataTemplate();
+
+        private sealed partial class bj
+        {
+            internal object[] parentValues;
+        }
+
+        private sealed partial class bm
+        {
+            internal object[] parentValues;
+        }
 
         protected override bool OnBackButtonPressed()
         {

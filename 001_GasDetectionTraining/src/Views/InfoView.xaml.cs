@@ -11,6 +11,7 @@ namespace GasDetectionTraining.Views
     {
         public InfoView()
         {
+            // Builds the XAML layout; named elements stay null until this runs.
             InitializeComponent();
         }
 

@@ -9,11 +9,6 @@ namespace GasDetectionTraining.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class OtherDevicesView : AbsoluteLayout
     {
-        public OtherDevicesView()
-        {
-            InitializeComponent();
-        }
-
         private void InitializeComponent()
         {
             Resources = new ResourceDictionary

@@ -1,25 +1,12 @@
 using GasDetectionTraining.Business.Domain;
-using GasDetectionTraining.Business.Events;
 using GasDetectionTraining.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace GasDetectionTraining.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class OtherDevicesView : AbsoluteLayout
     {
-        #region Contructor & member-variables--------------------------------------------------
-
-
-        public OtherDevicesView()
-        {
-            InitializeComponent();
-
-        }
-
-        #endregion--------------------------------------------------
-
         private DataTemplate CreateGasValueTemplate()
         {
             // The factory runs once per templated item, so each item gets its own grid and labels

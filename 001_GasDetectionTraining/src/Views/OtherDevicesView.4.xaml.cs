@@ -100,22 +100,5 @@ namespace GasDetectionTraining.Views
                 return value;
             return null;
         }
-
-        /// <summary>
-        /// Android needs the font asset path, iOS the font family name; other platforms get null
-        /// and fall back to the default font.
-        /// </summary>
-        private static string PlatformFont(string android, string ios)
-        {
-            switch (Device.RuntimePlatform)
-            {
-                case Device.Android:
-                    return android;
-                case Device.iOS:
-                    return ios;
-                default:
-                    return null;
-            }
-        }
     }
 }

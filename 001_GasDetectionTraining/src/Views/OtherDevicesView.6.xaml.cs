@@ -2,7 +2,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 namespace GasDetectionTraining.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class OtherDevicesView : AbsoluteLayout
     {
         private sealed partial class GasRowTemplate

@@ -19,6 +19,21 @@ namespace GasDetectionTraining.Views
         private bool _zoomedIn;
         private double _zoomScale = 3.5;
         private double _scale = 1;
+
+        // The named elements that InitializeComponent builds.
+        private ItemsSourceBehaviorGrid BehaviorOne;
+        private ItemsSourceBehavior BehaviorTwo;
+        private ItemsSourceBehaviorGrid BehaviorThree;
+        private AbsoluteLayout UxXam3500and8000;
+        private BoxView UxGrayBackground;
+        private Grid UxContainerXam3500and8000;
+        private Image UxContainerXam3500and8000Battery;
+        private AbsoluteLayout DeviceImages;
+        private AbsoluteLayout UxWarningImageContainer;
+        private AbsoluteLayout UxZoomAlarmImageContainer;
+        private Image UxZoomAlarm;
+        private AbsoluteLayout UxWarningSignalImageContainer;
+        private Image UxWarning;
         
         public OtherDevicesView()
         {
@@ -70,6 +85,13 @@ namespace GasDetectionTraining.Views
             this.FindByName<ItemsSourceBehaviorGrid>("BehaviorOne")?.Dispose();
             this.FindByName<ItemsSourceBehavior>("BehaviorTwo")?.Dispose();
         }
+
+        // The row templates of the Pac, X-am and X-am 3500/8000 gas lists.
+        private object CreateGasTemplate() => CreateGasValueTemplate().CreateContent();
+
+        private object CreateXamGasTemplate() => CreateGasReadingTemplate().CreateContent();
+
+        private object CreateXam3500and8000GasTemplate() => new GasRowTemplate().LoadDataTemplate();
 
         internal void SetViewModel(GasMonitorStudentViewModel viewModel)
         {

@@ -5,7 +5,6 @@ using GasDetectionTraining.Business.Domain;
 using GasDetectionTraining.Services;
 using GasDetectionTraining.ViewModels;
 using GasDetectionTraining.Xfvvm.Behaviors;
-using Xamarin.Forms.PlatformConfiguration.Android;
 
 namespace GasDetectionTraining.Views
 {

@@ -6,7 +6,7 @@ namespace GasDetectionTraining.Business.Domain
         /// Classifies a reading against thresholds A1 and A2; the position of neutral relative to
         /// them decides whether alarms fire below, above, or in bands.
         /// </summary>
-        public static SensorAlarm From(decimal neutral, decimal a1, decimal a2, decimal value)
+        public static SensorAlarm From(this decimal neutral, decimal a1, decimal a2, decimal value)
         {
             // Neutral lies between the thresholds: A1 fires at or below a1 and A2 at or above a2,
             // so a1=2, a2=8 gives value 2 as A1 and 8 as A2.

@@ -22,6 +22,15 @@ namespace GasDetectionTraining.Business.Training
         public static IReadOnlyList<GasMonitor> DemoGasMonitors
             { get; private set; }
 
+        /// <summary>
+        /// The monitors are loaded from the repository file; the demo monitors are built anew.
+        /// </summary>
+        static Repository()
+        {
+            GasMonitors = new ObservableCollection<GasMonitor>(Load());
+            DemoGasMonitors = CreateDemoRepository();
+        }
+
         public static void Save()
         {
             var deviceCapabilities = 
@@ -62,6 +71,14 @@ namespace GasDetectionTraining.Business.Training
             {
                 return CreateDefaultRepository();
             }
+        }
+
+        /// <summary>
+        /// What a first start holds: the built-in monitors with their scenarios.
+        /// </summary>
+        private static IList<GasMonitor> CreateDefaultRepository()
+        {
+            return CreateDemoRepository();
         }
     }
 }

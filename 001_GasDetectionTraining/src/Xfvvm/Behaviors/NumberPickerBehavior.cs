@@ -8,10 +8,4 @@ namespace GasDetectionTraining.Xfvvm.Behaviors
         Number,
         Decimal
     }
-
-    internal enum PickerState
-    {
-        Idle,
-        Interaction
-    }
 }
