@@ -21,3 +21,16 @@ namespace GasDetectionTraining.Droid {
     }
 }
 #pragma warning restore 1591
+#pragma warning disable 1591
+
+namespace GasDetectionTraining.Droid {
+	public partial class Resource {
+		public partial class Style {
+			static Style() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues ();
+			}
+
+			private Style () {}
+		}
+	}
+}

@@ -1,5 +1,5 @@
 // Stand-in for Microsoft.AppCenter.Crashes (not served here). A process that ends in an unhandled
-// exception leaves a crash report in the app's folder; the next start asks
+// exception leaves a crash report in the home folder; the next start asks
 // ShouldAwaitUserConfirmation about it, and NotifyUserConfirmation prints what would be sent and
 // drops the report. Nothing is sent anywhere.
 using System;
@@ -16,9 +16,9 @@ namespace Microsoft.AppCenter.Crashes
 
     public static class Crashes
     {
-        private static readonly string Folder = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-        private static readonly string ReportFile = Path.Combine(Folder, "appcenter-crash-report.txt");
-        private static readonly string AlwaysSendFile = Path.Combine(Folder, "appcenter-always-send");
+        private static string Folder => Environment.GetFolderPath(Environment.SpecialFolder.UserProfile);
+        private static string ReportFile => Path.Combine(Folder, "appcenter-crash-report.txt");
+        private static string AlwaysSendFile => Path.Combine(Folder, "appcenter-always-send");
 
         /// <summary>
         /// Asked at start when a crash report waits; true holds the report until

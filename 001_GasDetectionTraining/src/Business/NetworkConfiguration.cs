@@ -4,7 +4,7 @@ namespace GasDetectionTraining.Business
 {
     public static class NetworkConfiguration
     {
-        public static readonly string MulticastIp = "239.2.3.4";
+        public static readonly string MulticastIp = Environment.GetEnvironmentVariable("MULTICAST_IP") ?? "239.2.3.4";
         public static readonly int MulticastPort = 5454;
         public static readonly int AnnouncementInterval = 3000; 
         /// <summary>

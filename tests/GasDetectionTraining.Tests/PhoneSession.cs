@@ -1,0 +1,59 @@
+using System;
+using System.IO;
+using AndroidStandIn;
+using GasDetectionTraining.Droid;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace GasDetectionTraining.Tests
+{
+    /// <summary>
+    /// One start of the app on the phone stand-in, as the example host does it, with the phone's
+    /// files in Home. Disposing leaves the app (pause and stop).
+    /// </summary>
+    internal sealed class PhoneSession : IDisposable
+    {
+        private readonly Phone _phone;
+
+        public PhoneSession(string home = null)
+        {
+            Home = home ?? NewHome();
+            Environment.SetEnvironmentVariable("HOME", Home);
+            Environment.SetEnvironmentVariable("MULTICAST_IP", "127.255.255.255");
+            _phone = new Phone();
+            _phone.Start(new MainActivity());
+        }
+
+        public string Home { get; }
+
+        public string Screen => _phone.Screen.Render();
+
+        public string Touch(string command) => _phone.Screen.Touch(command);
+
+        /// <summary>
+        /// Accepts the licence terms (on a first start) and the disclaimer.
+        /// </summary>
+        public string Accept()
+        {
+            if (Screen.StartsWith("== Licence terms =="))
+            {
+                Touch("tap Accept");
+            }
+            return Touch("tap Accept");
+        }
+
+        public static string NewHome()
+        {
+            var home = Path.Combine(Path.GetTempPath(), "gdt-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(home);
+            return home;
+        }
+
+        public void Dispose()
+        {
+            _phone.Stop();
+            _phone.Dispose();
+        }
+    }
+}
