@@ -219,7 +219,8 @@ namespace AndroidStandIn
                         text.AppendLine(indent + labelText);
                     return;
                 case Button button:
-                    text.AppendLine(indent + Number(button.IsEnabled ? $"<{button.Text}>" : $"<{button.Text}> (disabled)", button.Text,
+                    var buttonText = string.IsNullOrEmpty(button.Text) ? "button" : button.Text;
+                    text.AppendLine(indent + Number(button.IsEnabled ? $"<{buttonText}>" : $"<{buttonText}> (disabled)", buttonText,
                         () => { if (button.IsEnabled) button.SendClicked(); }));
                     return;
                 case Entry entry:
@@ -241,7 +242,7 @@ namespace AndroidStandIn
             }
             if (tap != null)
             {
-                var summary = string.Join(" | ", Texts(element));
+                var summary = element is Image image ? $"image: {(image.Source as FileImageSource)?.File}" : string.Join(" | ", Texts(element));
                 text.AppendLine(indent + Number(summary.Length > 0 ? summary : $"({element.GetType().Name})", summary, () => tap.SendTapped((View)element)));
                 return;
             }

@@ -15,12 +15,14 @@ namespace GasDetectionTraining.Tests
     internal sealed class PhoneSession : IDisposable
     {
         private readonly Phone _phone;
+        private readonly StringWriter _printed = new StringWriter();
 
         public PhoneSession(string home = null)
         {
             Home = home ?? NewHome();
             Environment.SetEnvironmentVariable("HOME", Home);
             Environment.SetEnvironmentVariable("MULTICAST_IP", "127.255.255.255");
+            Console.SetOut(TextWriter.Synchronized(_printed));
             _phone = new Phone();
             _phone.Start(new MainActivity());
         }
@@ -30,6 +32,24 @@ namespace GasDetectionTraining.Tests
         public string Screen => _phone.Screen.Render();
 
         public string Touch(string command) => _phone.Screen.Touch(command);
+
+        /// <summary>
+        /// What the phone printed since the last call: its sounds, vibrations, opened addresses.
+        /// </summary>
+        public string TakePrinted()
+        {
+            lock (_printed)
+            {
+                var printed = _printed.ToString();
+                _printed.GetStringBuilder().Clear();
+                return printed;
+            }
+        }
+
+        /// <summary>
+        /// Runs action on the phone's main thread.
+        /// </summary>
+        public void Run(Action action) => _phone.Run(action);
 
         /// <summary>
         /// Accepts the licence terms (on a first start) and the disclaimer.

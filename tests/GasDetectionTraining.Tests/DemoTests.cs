@@ -1,0 +1,100 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using GasDetectionTraining.Business;
+using GasDetectionTraining.Business.Domain;
+using GasDetectionTraining.Business.Training;
+using GasDetectionTraining.ViewModels;
+using Xunit;
+
+namespace GasDetectionTraining.Tests
+{
+    public class DemoTests
+    {
+        [Fact]
+        public void A_demo_monitor_plays_its_scenario_on_the_device_screen_until_closed()
+        {
+            using (var phone = new PhoneSession())
+            {
+                phone.Accept();
+                Assert.Contains("X-am 2500 - CH4, O2, H2S, CO", phone.Touch("tap Demo"));
+
+                var started = phone.Touch("tap X-am 2500");
+                var played = phone.Touch("wait 3");
+
+                foreach (var gas in new[] { "CH₄", "O₂", "H₂S", "CO" })
+                {
+                    Assert.Contains(gas, played);
+                }
+                Assert.NotEqual(started, played);
+                Assert.StartsWith("== Demo ==", phone.Touch("tap image: close"));
+            }
+        }
+
+        [Fact]
+        public void The_demo_starts_each_gas_at_its_start_value_and_steps_to_each_phase_target_inside_its_domain()
+        {
+            var monitor = new GasMonitor { Type = GasMonitorType.Pac5500 }.AddSensor(SensorType.XxsCo, Gas.CO, Unit.PPM, 30m, 60m);
+            var scenario = new Scenario();
+            scenario.Phases.Add(new ScenarioPhase { Duration = TimeSpan.FromSeconds(2), Values = new Dictionary<Gas, decimal> { { Gas.CO, 40m } } });
+            scenario.Phases.Add(new ScenarioPhase { Duration = TimeSpan.FromSeconds(1), Values = new Dictionary<Gas, decimal> { { Gas.CO, 100000m } } });
+            var values = new BlockingCollection<Tuple<decimal, SensorAlarm>>();
+            var demo = new DemoModule();
+            demo.GasValueChanged += (gas, value, alarm) => values.Add(Tuple.Create(value, alarm));
+
+            demo.StartScenario(monitor, scenario);
+            var played = Enumerable.Range(0, 4).Select(_ => values.Take(new CancellationTokenSource(5000).Token)).ToList();
+            demo.StopScenario();
+
+            var maximum = monitor.Type.ValueDomain(SensorType.XxsCo, Gas.CO, Unit.PPM).Maximum;
+            Assert.Equal(new[] { 0m, 20m, 40m, maximum }, played.Select(p => p.Item1));
+            Assert.Equal(new[] { SensorAlarm.None, SensorAlarm.None, SensorAlarm.A1, SensorAlarm.A2 }, played.Select(p => p.Item2));
+        }
+
+        [Fact]
+        public void The_alarm_signal_follows_the_highest_alarm_and_acknowledging_silences_only_an_acknowledgeable_one()
+        {
+            using (var phone = new PhoneSession())
+            {
+                var xam2500 = new GasMonitor { Type = GasMonitorType.Xam2500 }
+                    .AddSensor(SensorType.XxsCo, Gas.CO, Unit.PPM, 30m, 60m)
+                    .AddSensor(SensorType.XxsH2sLc, Gas.H2S, Unit.PPM, 5m, 10m);
+                var configuration = xam2500.ToDeviceConfiguration();
+                configuration.Gases.Single(g => g.Gas == Gas.H2S).IsA2Acknowledgeable = false;
+                GasMonitorStudentViewModel screen = null;
+                phone.Run(() =>
+                {
+                    screen = new GasMonitorStudentViewModel();
+                    screen.UpdateDeviceConfiguration(configuration);
+                    screen.OnActivated();
+                    screen.UpdateGasValue(Gas.CO, 40m, SensorAlarm.A1);
+                });
+                Thread.Sleep(2500);
+                Assert.Contains("[phone] sound: Sounds/xam_a1.wav", phone.TakePrinted());
+
+                phone.Run(() => screen.AcknowledgeAlarm.Execute(null));
+                Thread.Sleep(2500);
+                Assert.DoesNotContain("sound", phone.TakePrinted());
+
+                phone.Run(() => screen.UpdateGasValue(Gas.H2S, 12m, SensorAlarm.A2));
+                Thread.Sleep(2500);
+                Assert.False(screen.AcknowledgeAlarm.CanExecute(null));
+                var printed = phone.TakePrinted();
+                Assert.Contains("[phone] sound: Sounds/xam_a2.wav", printed);
+                Assert.DoesNotContain("xam_a1.wav", printed);
+
+                phone.Run(() =>
+                {
+                    screen.UpdateGasValue(Gas.H2S, 0m, SensorAlarm.None);
+                    screen.UpdateGasValue(Gas.CO, 0m, SensorAlarm.None);
+                    screen.UpdateMonitorAlarm(GasMonitorAlarm.Battery);
+                });
+                Thread.Sleep(2500);
+                Assert.Contains("[phone] sound: Sounds/xam_battery_alarm.wav", phone.TakePrinted());
+                phone.Run(screen.OnSuspended);
+            }
+        }
+    }
+}
