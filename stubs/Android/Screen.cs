@@ -21,6 +21,7 @@ namespace AndroidStandIn
         private Application _application;
         private Dialog _dialog;
         private Entry _entry;
+        private Grid _number;
 
         internal Screen(Phone phone)
         {
@@ -225,13 +226,16 @@ namespace AndroidStandIn
                     return;
                 case Entry entry:
                     text.AppendLine(indent + Number(string.IsNullOrEmpty(entry.Text) ? $"entry: ({entry.Placeholder})" : $"entry: {entry.Text}",
-                        entry.Placeholder, () => _entry = entry));
+                        entry.Placeholder, () => { _entry = entry; _number = null; }));
                     return;
                 case Switch toggle:
                     text.AppendLine(indent + Number($"switch: {(toggle.IsToggled ? "on" : "off")}", "switch", () => toggle.IsToggled = !toggle.IsToggled));
                     return;
                 case ProgressBar progress:
                     text.AppendLine(indent + $"progress: {progress.Progress:P0}");
+                    return;
+                case Grid grid when Wheels(grid).Any():
+                    text.AppendLine(indent + Number($"number: {string.Concat(Children(grid).Select(c => (c as Label)?.Text ?? WheelValue(c)))}", "number", () => { _number = grid; _entry = null; }));
                     return;
                 case ListView list:
                     WalkList(list, text, indent);
@@ -250,6 +254,41 @@ namespace AndroidStandIn
             {
                 Walk(child, text, indent);
             }
+        }
+
+        /// <summary>
+        /// The number wheels of a picker grid: views that the renderer spins (SendScrollStarted,
+        /// Value, SendNumberPickerIdle).
+        /// </summary>
+        private static List<View> Wheels(Grid grid) => grid.Children.Where(c => c.GetType().GetMethod("SendScrollStarted") != null).ToList();
+
+        private static string WheelValue(Element wheel) => Convert.ToInt32(wheel.GetType().GetProperty("Value").GetValue(wheel)).ToString();
+
+        /// <summary>
+        /// Turns each wheel of the picker to its digit of number, as the user would.
+        /// </summary>
+        private string Spin(Grid grid, string number)
+        {
+            var wheels = Wheels(grid);
+            var precision = Children(grid).SkipWhile(c => !(c is Label)).Count(c => wheels.Contains(c));
+            if (!decimal.TryParse(number, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out var value))
+            {
+                return $"not a number: {number}";
+            }
+            var digits = value.ToString(new string('0', wheels.Count - precision) + (precision > 0 ? "." + new string('0', precision) : ""),
+                System.Globalization.CultureInfo.InvariantCulture).Replace(".", "");
+            if (digits.Length != wheels.Count)
+            {
+                return $"the picker has {wheels.Count} wheels";
+            }
+            for (var i = 0; i < wheels.Count; i++)
+            {
+                var wheel = wheels[i];
+                wheel.GetType().GetMethod("SendScrollStarted").Invoke(wheel, null);
+                wheel.GetType().GetProperty("Value").SetValue(wheel, (decimal)(digits[i] - '0'));
+                wheel.GetType().GetMethod("SendNumberPickerIdle").Invoke(wheel, null);
+            }
+            return null;
         }
 
         private static IEnumerable<Element> Children(Element element)
@@ -273,6 +312,10 @@ namespace AndroidStandIn
             {
                 var labelText = label.FormattedText?.ToString() ?? label.Text;
                 return string.IsNullOrEmpty(labelText) ? Enumerable.Empty<string>() : new[] { labelText };
+            }
+            if (element is Image image && image.Source is FileImageSource file)
+            {
+                return new[] { $"image: {file.File}" };
             }
             return Children(element).Where(child => child != null).SelectMany(Texts);
         }
@@ -350,7 +393,7 @@ namespace AndroidStandIn
             {
                 var group = source[g];
                 var header = list.GroupHeaderTemplate != null ? CellFor(list, list.GroupHeaderTemplate, group) as TextCell : null;
-                text.AppendLine(indent + $"-- {header?.Text ?? group?.ToString()} --");
+                text.AppendLine(indent + $"-- {(list.GroupHeaderTemplate != null ? header?.Text : group?.ToString())} --");
                 var items = (group as IEnumerable)?.Cast<object>().ToList() ?? new List<object>();
                 for (var i = 0; i < items.Count; i++)
                 {
@@ -441,6 +484,10 @@ namespace AndroidStandIn
 
         private string Type(string text)
         {
+            if (_number != null && IsShown(_number.FindParentPage()))
+            {
+                return Spin(_number, text);
+            }
             var entry = _entry;
             if (entry == null || !IsShown(entry.FindParentPage()))
             {

@@ -69,5 +69,21 @@ namespace GasDetectionTraining.Controls
         public event Action<object> OnNumberPickerIdle;
 
         public event Action OnScrollStarted;
+
+        /// <summary>
+        /// Called by the renderer when the user starts turning the wheel.
+        /// </summary>
+        public void SendScrollStarted()
+        {
+            OnScrollStarted?.Invoke();
+        }
+
+        /// <summary>
+        /// Called by the renderer when the wheel has come to rest at Value.
+        /// </summary>
+        public void SendNumberPickerIdle()
+        {
+            OnNumberPickerIdle?.Invoke(this);
+        }
     }
 }
