@@ -231,6 +231,9 @@ namespace AndroidStandIn
                 case Switch toggle:
                     text.AppendLine(indent + Number($"switch: {(toggle.IsToggled ? "on" : "off")}", "switch", () => toggle.IsToggled = !toggle.IsToggled));
                     return;
+                case Image image when tap == null && image.Source is FileImageSource file:
+                    text.AppendLine(indent + $"(image: {file.File})");
+                    return;
                 case ProgressBar progress:
                     text.AppendLine(indent + $"progress: {progress.Progress:P0}");
                     return;

@@ -51,6 +51,8 @@ namespace GasDetectionTraining.Tests
         /// </summary>
         public void Run(Action action) => _phone.Run(action);
 
+        public T Run<T>(Func<T> function) => _phone.Run(function);
+
         /// <summary>
         /// Accepts the licence terms (on a first start) and the disclaimer.
         /// </summary>
