@@ -181,7 +181,10 @@ namespace AndroidStandIn
             if (toolbar.Count > 0)
             {
                 text.AppendLine("toolbar: " + string.Join(" | ", toolbar.Select(item =>
-                    Number(item.Text, item.Text, () => ((IMenuItemController)item).Activate()))));
+                {
+                    var itemText = string.IsNullOrEmpty(item.Text) ? (item.IconImageSource as FileImageSource)?.File : item.Text;
+                    return Number(itemText, itemText, () => ((IMenuItemController)item).Activate());
+                })));
             }
             if (leaf is ContentPage content)
             {
@@ -343,6 +346,15 @@ namespace AndroidStandIn
                     return;
                 }
                 cellText = string.Join(" | ", Texts(viewCell.View));
+                var background = viewCell.View.BackgroundColor;
+                if (background != Color.Default && background != Color.White && background.A > 0)
+                {
+                    cellText += " (shaded)";
+                }
+                if (viewCell.View.Opacity < 1)
+                {
+                    cellText += " (dimmed)";
+                }
             }
             else
             {

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using AndroidStandIn;
 using GasDetectionTraining.Droid;
@@ -63,6 +64,29 @@ namespace GasDetectionTraining.Tests
                 Touch("tap Accept");
             }
             return Touch("tap Accept");
+        }
+
+        /// <summary>
+        /// Starts the app anew in a process of its own, as the example host does, hands it the
+        /// touches and returns all it printed; the process ends with the input.
+        /// </summary>
+        public static string Restart(string home, params string[] touches)
+        {
+            var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "AndroidHost.dll"))
+            {
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+            };
+            start.Environment["HOME"] = home;
+            start.Environment["MULTICAST_IP"] = "127.255.255.255";
+            using (var host = Process.Start(start))
+            {
+                var output = host.StandardOutput.ReadToEndAsync();
+                host.StandardInput.Write(string.Join("\n", touches) + "\n");
+                host.StandardInput.Close();
+                host.WaitForExit(60000);
+                return output.Result;
+            }
         }
 
         public static string NewHome()
