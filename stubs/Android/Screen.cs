@@ -223,7 +223,7 @@ namespace AndroidStandIn
                         text.AppendLine(indent + labelText);
                     return;
                 case Button button:
-                    var buttonText = string.IsNullOrEmpty(button.Text) ? "button" : button.Text;
+                    var buttonText = !string.IsNullOrEmpty(button.Text) ? button.Text : (button.ImageSource as FileImageSource)?.File ?? "button";
                     text.AppendLine(indent + Number(button.IsEnabled ? $"<{buttonText}>" : $"<{buttonText}> (disabled)", buttonText,
                         () => { if (button.IsEnabled) button.SendClicked(); }));
                     return;

@@ -76,16 +76,18 @@ namespace GasDetectionTraining.Tests
             {
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
+                RedirectStandardError = true,
             };
             start.Environment["HOME"] = home;
             start.Environment["MULTICAST_IP"] = "127.255.255.255";
             using (var host = Process.Start(start))
             {
                 var output = host.StandardOutput.ReadToEndAsync();
+                var errors = host.StandardError.ReadToEndAsync();
                 host.StandardInput.Write(string.Join("\n", touches) + "\n");
                 host.StandardInput.Close();
                 host.WaitForExit(60000);
-                return output.Result;
+                return output.Result + errors.Result;
             }
         }
 
