@@ -51,6 +51,22 @@ namespace GasDetectionTraining.Tests
         }
 
         [Fact]
+        public void Feed_delivers_a_message_once_when_the_next_one_is_split_behind_it()
+        {
+            var first = DtoSerializer.Serialize(new ChangeMonitorAlarmValueDTO { Value = GasMonitorAlarm.Warning });
+            var second = DtoSerializer.Serialize(new CloseTrainingDTO());
+            var serializer = new DtoSerializer();
+            var received = Received(serializer);
+
+            serializer.Feed(first.Concat(second.Take(4)).ToArray());
+            serializer.Feed(second.Skip(4).ToArray());
+
+            Assert.Collection(received,
+                alarm => Assert.IsType<ChangeMonitorAlarmValueDTO>(alarm),
+                close => Assert.IsType<CloseTrainingDTO>(close));
+        }
+
+        [Fact]
         public void Deserialize_skips_an_unknown_type()
         {
             var bytes = Encoding.UTF8.GetBytes("{\"Type\":\"Unknown\"}").Concat(DtoSerializer.Serialize(new CloseTrainingDTO())).ToArray();

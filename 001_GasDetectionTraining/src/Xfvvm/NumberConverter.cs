@@ -16,9 +16,7 @@ namespace GasDetectionTraining.Xfvvm
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return decimal.TryParse(value as string, NumberStyles.Number, culture, out var number)
-                ? System.Convert.ChangeType(number, Nullable.GetUnderlyingType(targetType) ?? targetType, culture)
-                : Binding.DoNothing;
+            return decimal.TryParse(value as string, NumberStyles.Number, culture, out var number) ? (object)number : Binding.DoNothing;
         }
     }
 }

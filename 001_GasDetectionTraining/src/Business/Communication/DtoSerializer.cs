@@ -40,6 +40,8 @@ namespace GasDetectionTraining.Business.Communication
         private MemoryStream _memoryStream;
         private StreamReader _streamReader;
         private JsonTextReader _jsonReader;
+        // Objects already raised from the buffer, which is read again from its start.
+        private int _delivered;
 
         /// <summary>
         /// Starts with an empty handler so raising it never needs a null check.
@@ -62,6 +64,7 @@ namespace GasDetectionTraining.Business.Communication
             // Rewinds so the reader re-reads the whole buffer from its start.
             _memoryStream.Position = 0;
 
+            var read = 0;
             while (_jsonReader.Read())
             {
                 ICommunicationDTO obj;
@@ -76,7 +79,11 @@ namespace GasDetectionTraining.Business.Communication
                     return;
                 }
 
-                DeserializedObject(obj);
+                if (read++ == _delivered)
+                {
+                    _delivered++;
+                    DeserializedObject(obj);
+                }
             }
 
             // Buffer is cleared only when the reader ended with no pending token.
@@ -93,6 +100,7 @@ namespace GasDetectionTraining.Business.Communication
         {
 
             _jsonReader?.Close();
+            _delivered = 0;
             _memoryStream = new MemoryStream();
             _streamReader = new StreamReader(_memoryStream, Encoding.UTF8);
             _jsonReader = new JsonTextReader(_streamReader){SupportMultipleContent = true};
