@@ -183,7 +183,7 @@ namespace AndroidStandIn
                 text.AppendLine("toolbar: " + string.Join(" | ", toolbar.Select(item =>
                 {
                     var itemText = string.IsNullOrEmpty(item.Text) ? (item.IconImageSource as FileImageSource)?.File : item.Text;
-                    return Number(itemText, itemText, () => ((IMenuItemController)item).Activate());
+                    return Number(item.IsEnabled ? itemText : itemText + " (disabled)", itemText, () => { if (item.IsEnabled) ((IMenuItemController)item).Activate(); });
                 })));
             }
             if (leaf is ContentPage content)
