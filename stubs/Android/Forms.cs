@@ -2,7 +2,6 @@
 // FormsApplicationActivity, doing the renderer's part without drawing: the main loop, the page
 // lifecycle (Appearing/Disappearing), alerts and action sheets, all shown on the text Screen.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -20,13 +19,10 @@ namespace Xamarin.Forms
 {
     public static class Forms
     {
-        public static bool IsInitialized { get; private set; }
-
         public static void Init(Context activity, Bundle bundle)
         {
             Device.PlatformServices = new PlatformServices();
             DependencyService.Register<ISystemResourcesProvider, SystemResourcesProvider>();
-            IsInitialized = true;
         }
 
         private class SystemResourcesProvider : ISystemResourcesProvider
