@@ -64,35 +64,38 @@ namespace GasDetectionTraining.Tests
                 var configuration = xam2500.ToDeviceConfiguration();
                 configuration.Gases.Single(g => g.Gas == Gas.H2S).IsA2Acknowledgeable = false;
                 GasMonitorStudentViewModel screen = null;
-                phone.Run(() =>
+                // What the alarm loop signals in full cycles after a change: the cycle in flight
+                // when the change comes still ends as it began, so its output is dropped.
+                string SignalsAfter(Action change)
+                {
+                    phone.Run(change);
+                    Thread.Sleep(1200);
+                    phone.TakePrinted();
+                    Thread.Sleep(2000);
+                    return phone.TakePrinted();
+                }
+
+                Assert.Contains("[phone] sound: Sounds/xam_a1.wav", SignalsAfter(() =>
                 {
                     screen = new GasMonitorStudentViewModel();
                     screen.UpdateDeviceConfiguration(configuration);
                     screen.OnActivated();
                     screen.UpdateGasValue(Gas.CO, 40m, SensorAlarm.A1);
-                });
-                Thread.Sleep(2500);
-                Assert.Contains("[phone] sound: Sounds/xam_a1.wav", phone.TakePrinted());
+                }));
 
-                phone.Run(() => screen.AcknowledgeAlarm.Execute(null));
-                Thread.Sleep(2500);
-                Assert.DoesNotContain("sound", phone.TakePrinted());
+                Assert.DoesNotContain("sound", SignalsAfter(() => screen.AcknowledgeAlarm.Execute(null)));
 
-                phone.Run(() => screen.UpdateGasValue(Gas.H2S, 12m, SensorAlarm.A2));
-                Thread.Sleep(2500);
+                var printed = SignalsAfter(() => screen.UpdateGasValue(Gas.H2S, 12m, SensorAlarm.A2));
                 Assert.False(screen.AcknowledgeAlarm.CanExecute(null));
-                var printed = phone.TakePrinted();
                 Assert.Contains("[phone] sound: Sounds/xam_a2.wav", printed);
                 Assert.DoesNotContain("xam_a1.wav", printed);
 
-                phone.Run(() =>
+                Assert.Contains("[phone] sound: Sounds/xam_battery_alarm.wav", SignalsAfter(() =>
                 {
                     screen.UpdateGasValue(Gas.H2S, 0m, SensorAlarm.None);
                     screen.UpdateGasValue(Gas.CO, 0m, SensorAlarm.None);
                     screen.UpdateMonitorAlarm(GasMonitorAlarm.Battery);
-                });
-                Thread.Sleep(2500);
-                Assert.Contains("[phone] sound: Sounds/xam_battery_alarm.wav", phone.TakePrinted());
+                }));
                 phone.Run(screen.OnSuspended);
             }
         }
