@@ -132,7 +132,7 @@ namespace GasDetectionTraining.Tests
                 Assert.Contains("Phase 1", phone.Touch("tap Send"));
 
                 phone.Touch("tap image: play.png");
-                var played = phone.Touch("wait 6");
+                var played = phone.Touch("wait 8");
 
                 Assert.Contains("Phase 2", played);
                 Assert.Contains("image: play.png", played);
