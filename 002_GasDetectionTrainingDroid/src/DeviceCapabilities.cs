@@ -23,7 +23,7 @@ namespace GasDetectionTraining.Droid
 
         private static Context Context => Android.App.Application.Context;
 
-        private static string Folder => Android.App.Application.Context.FilesDir.AbsolutePath;
+        private static string Folder => Context.FilesDir.AbsolutePath;
 
         public void Vibrate(int milliseconds = 100)
         {

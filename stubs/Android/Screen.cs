@@ -204,6 +204,8 @@ namespace AndroidStandIn
             return $"[{_touchables.Count}] {shownText}";
         }
 
+        private static string TextOf(Label label) => label.FormattedText?.ToString() ?? label.Text;
+
         private static TapGestureRecognizer TapOf(View view) => view.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
 
         private void Walk(Element element, StringBuilder text, string indent)
@@ -216,7 +218,7 @@ namespace AndroidStandIn
             switch (element)
             {
                 case Label label:
-                    var labelText = label.FormattedText?.ToString() ?? label.Text;
+                    var labelText = TextOf(label);
                     if (tap != null)
                         text.AppendLine(indent + Number(labelText, labelText, () => tap.SendTapped(label)));
                     else if (!string.IsNullOrEmpty(labelText))
@@ -316,7 +318,7 @@ namespace AndroidStandIn
             }
             if (element is Label label)
             {
-                var labelText = label.FormattedText?.ToString() ?? label.Text;
+                var labelText = TextOf(label);
                 return string.IsNullOrEmpty(labelText) ? Enumerable.Empty<string>() : new[] { labelText };
             }
             if (element is Image image && image.Source is FileImageSource file)
