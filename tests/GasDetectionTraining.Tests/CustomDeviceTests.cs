@@ -54,8 +54,8 @@ namespace GasDetectionTraining.Tests
         {
             using (var phone = new PhoneSession())
             {
-                CreateDevice(phone, "Shaft 4");
-                var editor = phone.Touch("tap Shaft 4 - CH4, CO");
+                CreateDevice(phone, "Shaft 3");
+                var editor = phone.Touch("tap Shaft 3 - CH4, CO");
                 Assert.StartsWith("== CO ==", phone.Touch("tap " + TrainerTests.NumberAfter(editor, "ppm")));
                 phone.Touch("tap number");
 
@@ -63,7 +63,10 @@ namespace GasDetectionTraining.Tests
                 Assert.Contains("number: 0025", phone.Touch("type 25"));
 
                 Assert.Contains("] 25 |", phone.Touch("tap Save"));
-                Assert.Contains("Shaft 4 - CH4, CO", phone.Touch("tap Save"));
+                phone.Touch("type Shaft 4");
+                var list = phone.Touch("tap Save");
+                Assert.Contains("Shaft 4 - CH4, CO", list);
+                Assert.DoesNotContain("Shaft 3", list);
                 Assert.Contains("\"A1\":25", File.ReadAllText(Path.Combine(phone.Home, "repository.json")).Replace(" ", ""));
                 phone.Touch("tap Delete");
             }

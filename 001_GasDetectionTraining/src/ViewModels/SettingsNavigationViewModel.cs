@@ -126,14 +126,15 @@ namespace GasDetectionTraining.ViewModels
 
             deviceEditor.GasMonitorSaved += async gasMonitor =>
             {
-                // New monitors are added and the list is refreshed; an edited monitor is already
-                // in the repository, so only a save is needed.
+                // New monitors are added; the list is refreshed after every save, as its rows
+                // copy a monitor's name and gases when they are made.
                 if (!Repository.GasMonitors.Contains(gasMonitor))
                 {
                     Repository.GasMonitors.Add(gasMonitor);
-                    customDevices.UseGasMonitors(Repository.GasMonitors
-                        .Where(g => g.Creator == Creator.User));
                 }
+
+                customDevices.UseGasMonitors(Repository.GasMonitors
+                    .Where(g => g.Creator == Creator.User));
 
                 Repository.Save();
 
