@@ -56,15 +56,15 @@ namespace GasDetectionTraining.Droid
         static void SetLocale()
         {
             var javaLocale = Java.Util.Locale.Default;
-            var lang = javaLocale.ToString().Replace("_", "-");
+            // The BCP 47 tag ("zh-Hans-CN", where ToString gives "zh_CN_#Hans") is the form of
+            // .NET's culture names.
+            var lang = javaLocale.ToLanguageTag();
             // A device locale of "en-DE" is mapped to "de-US", so that one combination is handled
             // as German rather than English.
             if (lang.ToLower() == "en-de")
             {
                 lang = "de-US";
             }
-            // GetCultureInfo throws CultureNotFoundException for a name .NET does not recognise,
-            // which would stop startup.
             var cultureInfo = CultureInfo.GetCultureInfo(lang);
             Thread.CurrentThread.CurrentCulture = cultureInfo;
             Thread.CurrentThread.CurrentUICulture = cultureInfo;

@@ -231,10 +231,13 @@ namespace Java.Util
         private Locale(CultureInfo culture) { _culture = culture; }
 
         /// <summary>
-        /// The device locale, from the process culture; "en_US" style, as Java writes it.
+        /// The device locale, from the process culture.
         /// </summary>
         public static Locale Default => new Locale(CultureInfo.CurrentCulture);
 
-        public override string ToString() => _culture.Name.Replace('-', '_');
+        /// <summary>
+        /// The BCP 47 tag, "sr-Latn-RS": the form of .NET's culture names.
+        /// </summary>
+        public string ToLanguageTag() => _culture.Name;
     }
 }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using GasDetectionTraining.ViewModels;
 using Xunit;
 
@@ -24,6 +25,27 @@ namespace GasDetectionTraining.Tests
             using (var phone = new PhoneSession(home))
             {
                 Assert.StartsWith("== Disclaimer ==", phone.Screen);
+            }
+        }
+
+        [Fact]
+        public void A_device_locale_with_a_script_starts_the_app_in_its_culture()
+        {
+            var culture = CultureInfo.DefaultThreadCurrentCulture;
+            var uiCulture = CultureInfo.DefaultThreadCurrentUICulture;
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo("sr-Latn-RS");
+            try
+            {
+                using (var phone = new PhoneSession())
+                {
+                    Assert.StartsWith("== Licence terms ==", phone.Screen);
+                    Assert.Equal("sr-Latn-RS", phone.Run(() => CultureInfo.CurrentCulture.Name));
+                }
+            }
+            finally
+            {
+                CultureInfo.DefaultThreadCurrentCulture = culture;
+                CultureInfo.DefaultThreadCurrentUICulture = uiCulture;
             }
         }
 
