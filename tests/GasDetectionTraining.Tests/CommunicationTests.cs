@@ -67,6 +67,18 @@ namespace GasDetectionTraining.Tests
         }
 
         [Fact]
+        public void Feed_passes_over_an_unknown_type_and_delivers_what_follows()
+        {
+            var serializer = new DtoSerializer();
+            var received = Received(serializer);
+
+            serializer.Feed(Encoding.UTF8.GetBytes("{\"Type\":\"Unknown\"}"));
+            serializer.Feed(DtoSerializer.Serialize(new CloseTrainingDTO()));
+
+            Assert.IsType<CloseTrainingDTO>(Assert.Single(received));
+        }
+
+        [Fact]
         public void Deserialize_skips_an_unknown_type()
         {
             var bytes = Encoding.UTF8.GetBytes("{\"Type\":\"Unknown\"}").Concat(DtoSerializer.Serialize(new CloseTrainingDTO())).ToArray();

@@ -6,6 +6,7 @@ using System.Threading;
 using GasDetectionTraining.Business;
 using GasDetectionTraining.Business.Domain;
 using GasDetectionTraining.Business.Training;
+using GasDetectionTraining.Extensions;
 using GasDetectionTraining.ViewModels;
 using Xunit;
 
@@ -19,7 +20,9 @@ namespace GasDetectionTraining.Tests
             using (var phone = new PhoneSession())
             {
                 phone.Accept();
-                Assert.Contains("X-am 2500 - CH4, O2, H2S, CO", phone.Touch("tap Demo"));
+                var monitors = phone.Touch("tap Demo");
+                Assert.Contains("X-am 2500 - CH4, O2, H2S, CO", monitors);
+                Assert.Contains("X-am 3500 - CH4, O2, CO, H2S", monitors);
 
                 var started = phone.Touch("tap X-am 2500");
                 var played = phone.Touch("wait 3");
@@ -38,6 +41,7 @@ namespace GasDetectionTraining.Tests
         {
             var monitor = new GasMonitor { Type = GasMonitorType.Pac5500 }.AddSensor(SensorType.XxsCo, Gas.CO, Unit.PPM, 30m, 60m);
             var scenario = new Scenario();
+            scenario.Phases.Add(new ScenarioPhase { Duration = TimeSpan.FromMilliseconds(500), Values = new Dictionary<Gas, decimal> { { Gas.CO, 10m } } });
             scenario.Phases.Add(new ScenarioPhase { Duration = TimeSpan.FromSeconds(2), Values = new Dictionary<Gas, decimal> { { Gas.CO, 40m } } });
             scenario.Phases.Add(new ScenarioPhase { Duration = TimeSpan.FromSeconds(1), Values = new Dictionary<Gas, decimal> { { Gas.CO, 100000m } } });
             var values = new BlockingCollection<Tuple<decimal, SensorAlarm>>();
@@ -60,9 +64,10 @@ namespace GasDetectionTraining.Tests
             {
                 var xam2500 = new GasMonitor { Type = GasMonitorType.Xam2500 }
                     .AddSensor(SensorType.XxsCo, Gas.CO, Unit.PPM, 30m, 60m)
-                    .AddSensor(SensorType.XxsH2sLc, Gas.H2S, Unit.PPM, 5m, 10m);
+                    .AddSensor(SensorType.XxsH2sLc, Gas.H2S, Unit.PPM, 5m, 10m)
+                    .AddSensor(SensorType.XxsO2, Gas.O2, Unit.Vol, 19m, 23m);
                 var configuration = xam2500.ToDeviceConfiguration();
-                configuration.Gases.Single(g => g.Gas == Gas.H2S).IsA2Acknowledgeable = false;
+                configuration.Gases.Where(g => g.Gas != Gas.CO).Apply(g => g.IsA2Acknowledgeable = false);
                 GasMonitorStudentViewModel screen = null;
                 // What the alarm loop signals in full cycles after a change: the cycle in flight
                 // when the change comes still ends as it began, so its output is dropped.
@@ -75,13 +80,17 @@ namespace GasDetectionTraining.Tests
                     return phone.TakePrinted();
                 }
 
-                Assert.Contains("[phone] sound: Sounds/xam_a1.wav", SignalsAfter(() =>
+                // Left and shown again at once, the screen still signals once a cycle.
+                var a1 = SignalsAfter(() =>
                 {
                     screen = new GasMonitorStudentViewModel();
                     screen.UpdateDeviceConfiguration(configuration);
                     screen.OnActivated();
+                    screen.OnSuspended();
+                    screen.OnActivated();
                     screen.UpdateGasValue(Gas.CO, 40m, SensorAlarm.A1);
-                }));
+                });
+                Assert.InRange(a1.Split("[phone] sound: Sounds/xam_a1.wav").Length - 1, 1, 3);
 
                 Assert.DoesNotContain("sound", SignalsAfter(() => screen.AcknowledgeAlarm.Execute(null)));
 
@@ -96,6 +105,9 @@ namespace GasDetectionTraining.Tests
                     screen.UpdateGasValue(Gas.CO, 0m, SensorAlarm.None);
                     screen.UpdateMonitorAlarm(GasMonitorAlarm.Battery);
                 }));
+
+                phone.Run(() => screen.UpdateGasValue(Gas.O2, 18m, SensorAlarm.A1));
+                Assert.False(phone.Run(() => screen.AcknowledgeAlarm.CanExecute(null)));
                 phone.Run(screen.OnSuspended);
             }
         }

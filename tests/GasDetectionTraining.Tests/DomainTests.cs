@@ -19,6 +19,12 @@ namespace GasDetectionTraining.Tests
         }
 
         [Fact]
+        public void The_xam8000_low_concentration_co_sensor_measures_co()
+        {
+            Assert.Equal(new[] { Gas.CO }, GasMonitorType.Xam8000.SupportedGases(SensorType.XxsCoLc).Keys);
+        }
+
+        [Fact]
         public void A_domain_whose_alarm_does_not_fit_is_refused()
         {
             Assert.Throws<ArgumentException>(() => new ValueDomain(100m, 1m, 0m, 20.5m, 40m));

@@ -112,6 +112,27 @@ namespace GasDetectionTraining.Tests
             }
         }
 
+        [Fact]
+        public void Switching_the_device_screen_shows_only_the_new_models_display()
+        {
+            using (var phone = new PhoneSession())
+            {
+                var pac8000 = Repository.DemoGasMonitors.Single(m => m.Type == GasMonitorType.Pac8000).ToDeviceConfiguration();
+                var xam5800 = Repository.DemoGasMonitors.Single(m => m.Type == GasMonitorType.Xam5800).ToDeviceConfiguration();
+                var xam5000 = new GasMonitor { Type = GasMonitorType.Xam5000 }.AddSensor(SensorType.XxsCo, Gas.CO, Unit.PPM, 30m, 60m).ToDeviceConfiguration();
+                var screen = phone.Run(() => new GasMonitorStudentViewModel());
+
+                phone.Run(() => screen.UpdateDeviceConfiguration(pac8000));
+                phone.Run(() => screen.UpdateDeviceConfiguration(xam5000));
+                Assert.False(screen.Is8000Visible);
+                Assert.True(screen.IsOtherDeviceVisible);
+
+                phone.Run(() => screen.UpdateDeviceConfiguration(xam5800));
+                Assert.True(screen.Is2800Or5800Visible);
+                Assert.False(screen.IsOtherDeviceVisible);
+            }
+        }
+
         private class Network : IUdpBroadcaster, ITcpConnection
         {
             public event Action<string, byte[]> ReceivedData = (a, d) => { };

@@ -157,6 +157,9 @@ namespace GasDetectionTraining.Tests
 
                 Assert.Contains("Phase 6", jumped);
                 Assert.Equal(35m, ValueOf(jumped, "CH4"));
+                phone.Touch("tap Phases");
+                Assert.StartsWith("== Phases ==", phone.Touch("tap Send"));
+                phone.Touch("tap Cancel");
                 phone.Touch("tap Finish");
             }
         }
@@ -183,6 +186,27 @@ namespace GasDetectionTraining.Tests
             public Task SendAsync(byte[] data) => Task.CompletedTask;
             public void Stop() { }
             public void Dispose() { }
+            public void Connect(ITcpConnection trainee) => NewConnection(trainee);
+        }
+
+        /// <summary>
+        /// A trainee's connection whose sends complete at once, or when released after Hold.
+        /// </summary>
+        private class Trainee : ITcpConnection
+        {
+            private TaskCompletionSource<bool> _sending = new TaskCompletionSource<bool>();
+            public Trainee() => _sending.SetResult(true);
+            public event Action Connected = () => { };
+            public event Action ConnectionFailed = () => { };
+            public event Action ConnectionClosed = () => { };
+            public event Action<byte[]> ReceivedData = d => { };
+            public Task<bool> ConnectAsync(string host, int port) => Task.FromResult(true);
+            public Task SendAsync(byte[] data) => _sending.Task;
+            public void Stop() { }
+            public void Dispose() { }
+            public void Introduce(string name) => ReceivedData(DtoSerializer.Serialize(new IntroduceStudentDTO { Name = name }));
+            public void Hold() => _sending = new TaskCompletionSource<bool>();
+            public void Release() => _sending.SetResult(true);
         }
 
         private static (TrainerModule, GasMonitor, Scenario) ScenarioLoaded()
@@ -233,8 +257,38 @@ namespace GasDetectionTraining.Tests
 
             Assert.Equal(25m, next.First());
             Assert.Equal(new[] { 1 }, phases);
-            Assert.Equal(10m, next.Last());
+            Assert.Equal(25m, next.Last());
             trainer.StopScenario();
+            trainer.StopTraining();
+        }
+
+        [Fact]
+        public void A_second_introduction_is_ignored_and_finishing_while_a_ramp_value_is_sent_ends_the_scenario()
+        {
+            var network = new NoNetwork();
+            var trainee = new Trainee();
+            var monitor = new GasMonitor { Type = GasMonitorType.Pac5500 }.AddSensor(SensorType.XxsCo, Gas.CO, Unit.PPM, 30m, 60m);
+            var scenario = new Scenario();
+            scenario.Phases.Add(new ScenarioPhase { Duration = TimeSpan.Zero, Values = new Dictionary<Gas, decimal> { { Gas.CO, 40m } } });
+            monitor.Scenarios.Add(scenario);
+            var trainer = new TrainerModule(network, new NoNetwork());
+            trainer.StartTraining(monitor);
+            network.Connect(trainee);
+
+            trainee.Introduce("Ben");
+            trainee.Introduce("Ben");
+            Assert.Equal("Ben", Assert.Single(trainer.Students).Name);
+
+            trainer.StartScenario(scenario);
+            trainee.Hold();
+            trainer.ToggleScenarioState();
+            trainer.StopTraining();
+            trainee.Release();
+            Thread.Sleep(500);
+
+            trainer.StartTraining(monitor);
+            trainer.StartScenario(scenario);
+            Assert.Equal(ScenarioState.Stopped, trainer.ScenarioState);
             trainer.StopTraining();
         }
     }

@@ -95,9 +95,8 @@ namespace GasDetectionTraining.Business
                             var domain = _domains[gas];
                             var delta = value.Value;
                             // A duration under one second gives iterations = 0. A later phase then
-                            // skips the loop, but in the first phase the division yields a
-                            // non-finite double, and the decimal cast throws.
-                            var step = (decimal)((double)values[gas] + (double)delta / iterations * i);
+                            // skips the loop, and the first phase only emits its start value.
+                            var step = i == 0 ? values[gas] : (decimal)((double)values[gas] + (double)delta / iterations * i);
                             step = _domains[gas].Fit(step);
                             // The alarm is derived from the fitted value, not the raw
                             // interpolation.

@@ -323,7 +323,9 @@ namespace GasDetectionTraining.Business
 
         private void HandleCloseTraining(CloseTrainingDTO dto)
         {
-            StopTraining();
+            // The message may be handled after the training has already been stopped.
+            if (_activeSession != null)
+                StopTraining();
         }
 
         private void ConnectionClosed()

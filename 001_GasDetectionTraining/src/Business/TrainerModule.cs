@@ -254,6 +254,7 @@ namespace GasDetectionTraining.Business {
         throw new InvalidOperationException("no training is running");
       }
 
+      StopScenario();
       this._trainingToken.Cancel();
       this._trainingToken = null;
       this._broadcaster.Stop();
@@ -326,9 +327,9 @@ namespace GasDetectionTraining.Business {
     }
 
     private async void HandleStudentData(ITcpConnection connection, IntroduceStudentDTO dto) {
-      // A second introduction on the same connection is rejected.
+      // A second introduction on the same connection is ignored.
       if (_connections[connection] != null) {
-        throw new InvalidOperationException("student introduced himself multiple times");
+        return;
       }
 
       var student = new Student(dto.Name);
@@ -406,7 +407,7 @@ namespace GasDetectionTraining.Business {
       // Progress is the share of phases before the next one; at the wrap point it is shown as 0.
       ScenarioProgressed?.Invoke(progress >= 1 ? 0 : progress, 0);
 
-      foreach (var p in _currentPhase.Values) {
+      foreach (var p in next) {
         ChangeGasValueAsync(PhaseMode.Next, p.Key, p.Value, false);
       }
     }
@@ -455,6 +456,10 @@ namespace GasDetectionTraining.Business {
 
           if (pnext != values[gas]) {
             await ChangeGasValueAsync(PhaseMode.Actual, gas, pnext);
+            // A stop or jump while the value was sent ends this ramp.
+            if (cancellationToken.IsCancellationRequested) {
+              return;
+            }
           }
         }
 
@@ -469,8 +474,8 @@ namespace GasDetectionTraining.Business {
             var end = DateTime.UtcNow;
             paused += (end - startPause);
 
-            // Cancellation is only checked after a pause wait, so a jump or stop ends this loop on
-            // its next tick without touching gas values.
+            // Checked after each pause wait as well, so a jump or stop ends this loop on its next
+            // tick without touching gas values.
             if (cancellationToken.IsCancellationRequested) {
               return;
             }
@@ -498,6 +503,9 @@ namespace GasDetectionTraining.Business {
       // At phase end the device alarm set by hand while not playing wins; otherwise it falls back
       // to none before the phase's own alarm is applied below.
       await ChangeDevicAlarmValueAsync(PhaseMode.Actual, _fixedAlarm ?? GasMonitorAlarm.None);
+      if (cancellationToken.IsCancellationRequested) {
+        return;
+      }
 
       this.ScenarioState = ScenarioState.Stopped;
       var index = _scenario.Phases.IndexOf(_currentPhase);

@@ -46,10 +46,12 @@ namespace GasDetectionTraining.ViewModels
         internal void InitScheduling()
         {
             _alarmCancellation = new CancellationTokenSource();
+            var token = _alarmCancellation.Token;
             // Both continuations take the scheduler of the calling context, so this must be called
-            // from the UI thread for the image events to run there.
-            Task.Delay(400, _alarmCancellation.Token).ContinueWith(p => AlarmLoop(_alarmCancellation.Token).ContinueWith(p1 => HideAlarmImage(), _alarmCancellation.Token, TaskContinuationOptions.OnlyOnCanceled, TaskScheduler.FromCurrentSynchronizationContext()),
-                TaskScheduler.FromCurrentSynchronizationContext());
+            // from the UI thread for the image events to run there. A Cancel during the delay keeps
+            // the loop from starting.
+            Task.Delay(400, token).ContinueWith(p => AlarmLoop(token).ContinueWith(p1 => HideAlarmImage(), CancellationToken.None, TaskContinuationOptions.OnlyOnCanceled, TaskScheduler.FromCurrentSynchronizationContext()),
+                token, TaskContinuationOptions.None, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         /// <summary>

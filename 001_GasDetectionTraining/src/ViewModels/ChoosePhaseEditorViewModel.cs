@@ -63,6 +63,8 @@ namespace GasDetectionTraining.ViewModels
         {
             Scenario = scenario;
             _phases.Clear();
+            // A phase chosen in an earlier use is dropped, so only a phase chosen now is sent.
+            ChosenPhase = null;
             // Phase numbers shown to the user start at 1.
             int i = 0;
             foreach (ScenarioPhase phase in Scenario.Phases) {
@@ -72,8 +74,6 @@ namespace GasDetectionTraining.ViewModels
                     Details = string.Join(Translation.ChoosePhaseEditorView_Phase_Gas_Separator, phase.Values.Select(p => string.Format(Translation.ChoosePhaseEditorView_Phase_Gas_Format, p.Key.LocalizedString(), p.Value, units[p.Key].LocalizedString()))),
                     ChoosePhase = _choosePhase
                 };
-                 // ChosenPhase is not reset here, so a phase from an earlier scenario can stay
-                 // chosen and match no row.
                  _phases.Add(wrapper);
             }
         }

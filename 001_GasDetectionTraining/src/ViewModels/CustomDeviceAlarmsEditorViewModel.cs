@@ -76,9 +76,8 @@ namespace GasDetectionTraining.ViewModels
             get { return _alarm1; }
             set
             {
-                // Only the selected alarm feeds ActualValue and the bounds, so a change to the
-                // other alarm raises nothing extra.
-                if (SetValue(ref _alarm1, value) && ChosenAlarm == SensorAlarm.A1)
+                // Either alarm feeds the bounds of the other one, so every change re-announces them.
+                if (SetValue(ref _alarm1, value))
                 {
                     OnPropertyChanged(nameof(ActualValue));
                     OnPropertyChanged(nameof(ActualMinimum));
@@ -95,7 +94,7 @@ namespace GasDetectionTraining.ViewModels
             get { return _alarm2; }
             set
             {
-                if (SetValue(ref _alarm2, value) && ChosenAlarm == SensorAlarm.A2)
+                if (SetValue(ref _alarm2, value))
                 {
                     OnPropertyChanged(nameof(ActualValue));
                     OnPropertyChanged(nameof(ActualMinimum));

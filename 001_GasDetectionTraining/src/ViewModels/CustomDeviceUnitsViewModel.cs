@@ -72,17 +72,16 @@ namespace GasDetectionTraining.ViewModels
         {
             // Clear
             _gasGroups = new ObservableCollection<CustomDeviceUnitsGroup>();
-            // A new read-only wrapper is made because _gasGroups was replaced, but the setter
-            // raises no change notification, so a binding made earlier keeps the old, stale
-            // collection.
+            // A new read-only wrapper is made because _gasGroups was replaced; a binding made
+            // earlier is told of it.
             GasGroups = new ReadOnlyObservableCollection<CustomDeviceUnitsGroup>(_gasGroups);
+            OnPropertyChanged(nameof(GasGroups));
 
             _deviceType = gasMonitor;
             // Remember
             _sensors = sensors;
 
-            // A gas listed under two sensors gets two groups, yet CreateUnitConfiguration matches
-            // groups by gas alone, so both entries take the choice from the first group.
+            // A gas listed under two sensors gets two groups, each matched by sensor and gas.
             foreach (var sensor in sensors)
             foreach (var gas in sensor.Value)
             {
@@ -118,7 +117,7 @@ namespace GasDetectionTraining.ViewModels
                                     {
                                         // Reads the public GasGroups, so it sees the groups
                                         // rebuilt by the latest UseDeviceSensors call.
-                                        var group = GasGroups.FirstOrDefault(grp => grp.Gas == g);
+                                        var group = GasGroups.FirstOrDefault(grp => grp.Sensor == s.Key && grp.Gas == g);
                                         // Exactly one wrapper per group is normally chosen, but
                                         // FirstOrDefault also tolerates a group with none chosen.
                                         var unitWrapper = group?.FirstOrDefault(grp => grp.IsChosen);
@@ -147,6 +146,11 @@ namespace GasDetectionTraining.ViewModels
             internal Gas Gas { get; private set; }
 
             /// <summary>
+            /// Gets the sensor that measures the gas.
+            /// </summary>
+            internal SensorType Sensor { get; private set; }
+
+            /// <summary>
             /// Gets the name of the group.
             /// </summary>
             /// <value>
@@ -166,6 +170,7 @@ namespace GasDetectionTraining.ViewModels
                 // Gas must be set before the wrappers are added, because GroupName and
                 // CreateUnitConfiguration rely on it.
                 Gas = gas;
+                Sensor = sensor;
 
                 // Wrappers are added in the order of the given units, so with no LEL present the
                 // first supported unit becomes the default.

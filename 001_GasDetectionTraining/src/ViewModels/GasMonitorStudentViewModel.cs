@@ -227,10 +227,11 @@ namespace GasDetectionTraining.ViewModels
             Title = deviceConfiguration.Type.LocalizedString();
             // Switching to another device starts with no acknowledgement.
             AlarmAcknowledged = false;
-            // A new collection replaces the old one, so bindings to the previous collection keep
-            // their old rows. ConfigureGases clears the list again, which has no further effect
-            // here.
+            // The old rows stop blinking. A new collection replaces the old one and bindings are
+            // told of it. ConfigureGases clears the list again, which has no further effect here.
+            Gases?.Apply(gas => gas.Alarm = SensorAlarm.None);
             Gases = new System.Collections.ObjectModel.ObservableCollection<GasItem>();
+            OnPropertyChanged(nameof(Gases));
             ConfigureDeviceImage(deviceConfiguration);
             ConfigureGases(deviceConfiguration);
         }
@@ -471,6 +472,10 @@ namespace GasDetectionTraining.ViewModels
             OnPropertyChanged(nameof(ShowZoomIcon));
             OnPropertyChanged(nameof(NormalImage));
             OnPropertyChanged(nameof(AlarmImage));
+            OnPropertyChanged(nameof(AliveImage));
+            OnPropertyChanged(nameof(AcknolageImageXam3500_8000));
+            OnPropertyChanged(nameof(ZoomButtonBounds));
+            OnPropertyChanged(nameof(DeviceMinimalSize));
             OnPropertyChanged(nameof(WarningImage));
             OnPropertyChanged(nameof(DeviceBounds));
             OnPropertyChanged(nameof(DeviceLcdBounds));
@@ -637,9 +642,8 @@ namespace GasDetectionTraining.ViewModels
 
         private bool IsAcknowledgeable(GasItem g)
         {
-            // Only gases at the overall maximum level are checked. Note that an O2 gas promoted
-            // from A1 to A2 has Alarm A1, so it never matches a maximum of A2.
-            if (g.Alarm != MaxSensorAlarm)
+            // Only gases at the overall maximum level are checked, an O2 gas at A1 as one at A2.
+            if ((g.Gas == Gas.O2 && g.Alarm == SensorAlarm.A1 ? SensorAlarm.A2 : g.Alarm) != MaxSensorAlarm)
             {
                 return false;
             }
@@ -846,10 +850,10 @@ namespace GasDetectionTraining.ViewModels
                     break;
                 case GasMonitorType.Xam5000:
                     Is6000Visible = false;
-                    // This case does not set Is8000Visible or Is8500Visible, so those flags keep
-                    // their previous values.
                     Is6500Visible = false;
                     Is7000Visible = false;
+                    Is8000Visible = false;
+                    Is8500Visible = false;
                     IsOtherDeviceVisible = true;
                     Is2800Or5800Visible = false;
                     break;
@@ -868,8 +872,7 @@ namespace GasDetectionTraining.ViewModels
                     Is7000Visible = false;
                     Is8000Visible = false;
                     Is8500Visible = false;
-                    IsOtherDeviceVisible = true;
-                    // Xam5800 also turns on IsOtherDeviceVisible, unlike Xam2800.
+                    IsOtherDeviceVisible = false;
                     Is2800Or5800Visible = true;
                     break;
                 case GasMonitorType.Xam7000:

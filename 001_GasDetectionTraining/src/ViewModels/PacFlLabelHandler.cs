@@ -47,21 +47,23 @@ namespace GasDetectionTraining.ViewModels
             // A new token source is made on each activation, so a later Suspended cancels only the
             // cycle started by the latest Activated.
             _cancellation = new CancellationTokenSource();
-            // The loop starts 100 ms after activation and runs on the captured synchronization
-            // context, so the event handlers run on the thread that raised Activated.
+            var token = _cancellation.Token;
+            // The loop starts 100 ms after activation, unless suspended before, and runs on the
+            // captured synchronization context, so the event handlers run on the thread that
+            // raised Activated.
             Task
-                .Delay(100, _cancellation.Token)
-                .ContinueWith(p => AlarmLoop(_cancellation.Token)
+                .Delay(100, token)
+                .ContinueWith(p => AlarmLoop(token)
                     .ContinueWith(p1 =>
                         {
                             // Clears the text once the loop ends by cancellation; OnlyOnCanceled
                             // keeps this from running when the loop faults or finishes normally.
                             SendTextChangedEvent(string.Empty);
                         },
-                        _cancellation.Token,
+                        CancellationToken.None,
                         TaskContinuationOptions.OnlyOnCanceled,
                         TaskScheduler.FromCurrentSynchronizationContext())
-                , TaskScheduler.FromCurrentSynchronizationContext()
+                , token, TaskContinuationOptions.None, TaskScheduler.FromCurrentSynchronizationContext()
             );
         }
 

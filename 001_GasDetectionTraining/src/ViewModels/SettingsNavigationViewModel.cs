@@ -234,11 +234,11 @@ namespace GasDetectionTraining.ViewModels
             {
                 if (customScenarioEditor.CanEditorOpened)
                 {
+                    customScenarioEditor.CanEditorOpened = false;
                     // The device list is popped before the editor opens, so going back from the
                     // editor leads to the scenario list.
                     await PopAsync();
                     customScenarioEditor.UseScenario(gasMonitor, new Scenario());
-                    customScenarioEditor.CanEditorOpened = false;
                     await PushModalAsync(customScenarioEditor); 
                 }
             };

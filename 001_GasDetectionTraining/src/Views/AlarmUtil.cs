@@ -39,20 +39,20 @@ namespace GasDetectionTraining.Views
         internal void InitScheduling()
         {
             _alarmCancellation = new CancellationTokenSource();
+            var token = _alarmCancellation.Token;
 
             // The 400 ms delay runs before the loop starts. If Cancel is called during it, the
-            // outer continuation still runs, but its token is already cancelled, so the loop ends
-            // at once.
-            Task.Delay(400, _alarmCancellation.Token).ContinueWith(p =>
+            // outer continuation does not run, so no loop starts.
+            Task.Delay(400, token).ContinueWith(p =>
             {
                 // The image is hidden only when the loop ends by cancellation. This stops a flash
                 // from staying on screen when the alarm is stopped mid-pattern.
-                return AlarmLoop(_alarmCancellation.Token).ContinueWith(p1 =>
+                return AlarmLoop(token).ContinueWith(p1 =>
                 {
                     HideAlarmImage();
-                }, _alarmCancellation.Token, TaskContinuationOptions.OnlyOnCanceled, TaskScheduler.FromCurrentSynchronizationContext());
+                }, CancellationToken.None, TaskContinuationOptions.OnlyOnCanceled, TaskScheduler.FromCurrentSynchronizationContext());
 
-            }, TaskScheduler.FromCurrentSynchronizationContext());
+            }, token, TaskContinuationOptions.None, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         internal void SetViewModel(GasMonitorStudentViewModel viewModel)

@@ -66,6 +66,7 @@ namespace GasDetectionTraining.Views
             else
             {
                 DeviceImages.IsVisible = true;
+                UxZoomAlarmImageContainer.IsVisible = false;
                 UxGrayBackground.IsVisible = false;
                 AbsoluteLayout.SetLayoutFlags(UxXam3500and8000, _container_flags_normal);
                 // Normal bounds come from the view model, so it must be set before unzooming.

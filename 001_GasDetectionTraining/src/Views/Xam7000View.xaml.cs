@@ -171,6 +171,7 @@ namespace GasDetectionTraining.Views
         private void SetDefaultLayout()
         {
             UxDefaultImageContainer.IsVisible = true;
+            UxZoomAlarmImageContainer.IsVisible = false;
 
             AbsoluteLayout.SetLayoutBounds(UxGrayBackground,
                 _viewModel.DeviceLcdBounds);

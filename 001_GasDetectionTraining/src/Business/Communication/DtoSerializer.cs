@@ -74,6 +74,14 @@ namespace GasDetectionTraining.Business.Communication
                 }
                 catch (Exception)
                 {
+                    // A whole object that is no valid DTO is passed over like one already raised;
+                    // an incomplete one stays buffered until the rest arrives.
+                    if (_jsonReader.TokenType == JsonToken.EndObject && _jsonReader.Depth == 0)
+                    {
+                        if (read++ == _delivered)
+                            _delivered++;
+                        continue;
+                    }
                     _streamReader = new StreamReader(_memoryStream, Encoding.UTF8);
                     _jsonReader = new JsonTextReader(_streamReader) { SupportMultipleContent = true };
                     return;

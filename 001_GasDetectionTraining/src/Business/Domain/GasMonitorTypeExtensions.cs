@@ -492,7 +492,7 @@ namespace GasDetectionTraining.Business.Domain
                                 .InVol(increment: 0.01m, uncertainty: 1, a1: 1, a2: 2, maximum: 5)
                                 .InLel(increment: 1, uncertainty: 2, a1: 20, a2: 40, maximum: 100)
                         .WithSensor(SensorType.XxsCoLc)
-                            .WhichMeasures(Gas.CO2)
+                            .WhichMeasures(Gas.CO)
                                 .InPpm(maximum: 2000, increment: 1, uncertainty: 1, a1: 30, a2: 60)
                         .WithSensor(SensorType.XxsH2sLc)
                             .WhichMeasures(Gas.H2S)

@@ -47,7 +47,7 @@ namespace GasDetectionTraining.Business.Training
                 .AddSensor(SensorType.XxsCo, Gas.CO, Unit.PPM, 30m, 60m);
 
             var gm6 = new GasMonitor() { Type = GasMonitorType.Xam3500, Name = "X-am 3500", Creator = Creator.Galrodor }
-                .AddSensor(SensorType.CatEx125Pr, Gas.LightCH4, Unit.Vol, 20m, 40m)
+                .AddSensor(SensorType.CatEx125Pr, Gas.LightCH4, Unit.LEL, 20m, 40m)
                 .AddSensor(SensorType.XxsO2, Gas.O2, Unit.Vol, 19m, 23m)
                 .AddSensor(SensorType.XxsCo, Gas.CO, Unit.PPM, 30m, 60m)
                 .AddSensor(SensorType.XxsH2sLc, Gas.H2S, Unit.PPM, 5m, 10m);

@@ -201,7 +201,7 @@ namespace GasDetectionTraining.Xfvvm.Behaviors
 				var numberPicker = child.View;
 				if (numberPicker != null)
 				{
-					numberPicker.OnNumberPickerIdle -= OnSingleDigitChanged;
+					numberPicker.OnNumberPickerIdle -= OnIdle;
 					numberPicker.PropertyChanged -= OnPorpertyChanged;
 					numberPicker.OnScrollStarted -= OnScrollStarted;
 				}

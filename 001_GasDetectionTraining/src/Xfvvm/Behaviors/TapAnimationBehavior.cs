@@ -100,8 +100,8 @@ namespace GasDetectionTraining.Xfvvm.Behaviors
             {
                 // Stop a running tap fade so it cannot overwrite the opacity set below.
                 AssociatedObject.CancelAnimations ();
-                AssociatedObject.IsEnabled = Command.CanExecute(null);
-                AssociatedObject.Opacity = Command.CanExecute (null) ? 1.0 : 0.5;
+                AssociatedObject.IsEnabled = Command.CanExecute(CommandParameter);
+                AssociatedObject.Opacity = Command.CanExecute (CommandParameter) ? 1.0 : 0.5;
             }
         }
     }
