@@ -5,7 +5,7 @@ namespace GasDetectionTraining.Views
 {
     public partial class CustomScenarioEditorView : ContentPage
     {
-        private sealed partial class bg
+        private sealed partial class GasRowTemplate
         {
             /// <summary>
             /// Builds one editor row: a 3-column grid, 60 units high, with gas and unit, then the
@@ -14,96 +14,95 @@ namespace GasDetectionTraining.Views
             /// </summary>
             internal object LoadDataTemplate()
             {
-                var xamlRoot = new Grid();
+                var grid = new Grid();
                 // The 1-unit gap between equal star columns shows the grid background as a thin
                 // divider between cells.
-                xamlRoot.ColumnSpacing = 1d;
-                xamlRoot.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("1*") });
-                xamlRoot.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("1*") });
-                xamlRoot.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("1*") });
-                xamlRoot.RowDefinitions.Add(new RowDefinition { Height = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("60") });
+                grid.ColumnSpacing = 1d;
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+                grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1, GridUnitType.Star) });
+                grid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(60) });
 
-                var stackLayout1 = new StackLayout();
-                Grid.SetColumn(stackLayout1, 0);
-                stackLayout1.Style = (Style)FindResource("CellLightStyle");
+                var gasCell = new StackLayout();
+                Grid.SetColumn(gasCell, 0);
+                gasCell.Style = (Style)FindResource("CellLightStyle");
 
-                var label1 = new Label();
+                var gasLabel = new Label();
                 // EnumConverter turns the Gas value into display text.
-                label1.SetBinding(Label.TextProperty, new Binding("Gas", converter: (IValueConverter)FindResource("EnumConverter")));
-                label1.VerticalOptions = LayoutOptions.CenterAndExpand;
-                stackLayout1.Children.Add(label1);
+                gasLabel.SetBinding(Label.TextProperty, new Binding("Gas", converter: (IValueConverter)FindResource("EnumConverter")));
+                gasLabel.VerticalOptions = LayoutOptions.CenterAndExpand;
+                gasCell.Children.Add(gasLabel);
 
-                var label2 = new Label();
-                label2.Style = (Style)FindResource("LabelSubStyle");
-                label2.SetBinding(Label.TextProperty, new Binding("Unit"));
-                label2.VerticalOptions = LayoutOptions.CenterAndExpand;
-                stackLayout1.Children.Add(label2);
+                var unitLabel = new Label();
+                unitLabel.Style = (Style)FindResource("LabelSubStyle");
+                unitLabel.SetBinding(Label.TextProperty, new Binding("Unit"));
+                unitLabel.VerticalOptions = LayoutOptions.CenterAndExpand;
+                gasCell.Children.Add(unitLabel);
 
-                xamlRoot.Children.Add(stackLayout1);
+                grid.Children.Add(gasCell);
 
-                var stackLayout2 = new StackLayout();
-                Grid.SetColumn(stackLayout2, 1);
+                var firstAlarmCell = new StackLayout();
+                Grid.SetColumn(firstAlarmCell, 1);
                 // Bindings here resolve against the row item, so "Parent." reaches the owning
                 // object. The first alarm cell can widen over the third column, e.g. to span 2
                 // when the second cell is hidden.
-                stackLayout2.SetBinding(Grid.ColumnSpanProperty, new Binding("Parent.FirstPhaseColumnSpan"));
+                firstAlarmCell.SetBinding(Grid.ColumnSpanProperty, new Binding("Parent.FirstPhaseColumnSpan"));
                 // The same FirstAlarm value drives the cell background and both label text
                 // colours, so the converters must produce readable pairs for each alarm state.
-                stackLayout2.SetBinding(VisualElement.BackgroundColorProperty, new Binding("FirstAlarm", converter: (IValueConverter)FindResource("AlarmBackgroundColorConverter")));
-                stackLayout2.Style = (Style)FindResource("CellDarkStyle");
+                firstAlarmCell.SetBinding(VisualElement.BackgroundColorProperty, new Binding("FirstAlarm", converter: (IValueConverter)FindResource("AlarmBackgroundColorConverter")));
+                firstAlarmCell.Style = (Style)FindResource("CellDarkStyle");
 
                 // The tap is on the whole cell, not the label, so tapping anywhere in the cell
                 // runs EditFirstValue.
-                var tapGestureRecognizer1 = new TapGestureRecognizer();
-                tapGestureRecognizer1.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("EditFirstValue"));
-                stackLayout2.GestureRecognizers.Add(tapGestureRecognizer1);
+                var firstValueTap = new TapGestureRecognizer();
+                firstValueTap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("EditFirstValue"));
+                firstAlarmCell.GestureRecognizers.Add(firstValueTap);
 
-                var label3 = new Label();
-                label3.SetBinding(Label.TextProperty, new Binding("FirstValue"));
-                label3.SetBinding(Label.TextColorProperty, new Binding("FirstAlarm", converter: (IValueConverter)FindResource("AlarmTextColorConverter")));
-                label3.VerticalOptions = LayoutOptions.CenterAndExpand;
-                stackLayout2.Children.Add(label3);
+                var firstValueLabel = new Label();
+                firstValueLabel.SetBinding(Label.TextProperty, new Binding("FirstValue"));
+                firstValueLabel.SetBinding(Label.TextColorProperty, new Binding("FirstAlarm", converter: (IValueConverter)FindResource("AlarmTextColorConverter")));
+                firstValueLabel.VerticalOptions = LayoutOptions.CenterAndExpand;
+                firstAlarmCell.Children.Add(firstValueLabel);
 
-                var label4 = new Label();
-                // "Micro" is parsed as a named size, keeping the details line smaller than the
-                // value above it.
-                label4.Font = (Font)new FontTypeConverter().ConvertFromInvariantString("Micro");
-                label4.SetBinding(Label.TextProperty, new Binding("FirstValueDetails"));
-                label4.SetBinding(Label.TextColorProperty, new Binding("FirstAlarm", converter: (IValueConverter)FindResource("AlarmUnitTextColorConverter")));
-                label4.VerticalOptions = LayoutOptions.CenterAndExpand;
-                stackLayout2.Children.Add(label4);
+                var firstValueDetailsLabel = new Label();
+                // The Micro named size keeps the details line smaller than the value above it.
+                firstValueDetailsLabel.Font = Font.SystemFontOfSize(NamedSize.Micro);
+                firstValueDetailsLabel.SetBinding(Label.TextProperty, new Binding("FirstValueDetails"));
+                firstValueDetailsLabel.SetBinding(Label.TextColorProperty, new Binding("FirstAlarm", converter: (IValueConverter)FindResource("AlarmUnitTextColorConverter")));
+                firstValueDetailsLabel.VerticalOptions = LayoutOptions.CenterAndExpand;
+                firstAlarmCell.Children.Add(firstValueDetailsLabel);
 
-                xamlRoot.Children.Add(stackLayout2);
+                grid.Children.Add(firstAlarmCell);
 
-                var stackLayout3 = new StackLayout();
-                Grid.SetColumn(stackLayout3, 2);
-                stackLayout3.SetBinding(VisualElement.BackgroundColorProperty, new Binding("SecondAlarm", converter: (IValueConverter)FindResource("AlarmBackgroundColorConverter")));
+                var secondAlarmCell = new StackLayout();
+                Grid.SetColumn(secondAlarmCell, 2);
+                secondAlarmCell.SetBinding(VisualElement.BackgroundColorProperty, new Binding("SecondAlarm", converter: (IValueConverter)FindResource("AlarmBackgroundColorConverter")));
                 // Hiding this cell is what leaves column 2 free for the span bound above; the two
                 // Parent values should be kept consistent.
-                stackLayout3.SetBinding(VisualElement.IsVisibleProperty, new Binding("Parent.HasSecondPhase"));
-                stackLayout3.Orientation = StackOrientation.Vertical;
-                stackLayout3.Style = (Style)FindResource("CellDarkStyle");
+                secondAlarmCell.SetBinding(VisualElement.IsVisibleProperty, new Binding("Parent.HasSecondPhase"));
+                secondAlarmCell.Orientation = StackOrientation.Vertical;
+                secondAlarmCell.Style = (Style)FindResource("CellDarkStyle");
 
-                var tapGestureRecognizer2 = new TapGestureRecognizer();
-                tapGestureRecognizer2.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("EditSecondValue"));
-                stackLayout3.GestureRecognizers.Add(tapGestureRecognizer2);
+                var secondValueTap = new TapGestureRecognizer();
+                secondValueTap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("EditSecondValue"));
+                secondAlarmCell.GestureRecognizers.Add(secondValueTap);
 
-                var label5 = new Label();
-                label5.SetBinding(Label.TextProperty, new Binding("SecondValue"));
-                label5.SetBinding(Label.TextColorProperty, new Binding("SecondAlarm", converter: (IValueConverter)FindResource("AlarmTextColorConverter")));
-                label5.VerticalOptions = LayoutOptions.CenterAndExpand;
-                stackLayout3.Children.Add(label5);
+                var secondValueLabel = new Label();
+                secondValueLabel.SetBinding(Label.TextProperty, new Binding("SecondValue"));
+                secondValueLabel.SetBinding(Label.TextColorProperty, new Binding("SecondAlarm", converter: (IValueConverter)FindResource("AlarmTextColorConverter")));
+                secondValueLabel.VerticalOptions = LayoutOptions.CenterAndExpand;
+                secondAlarmCell.Children.Add(secondValueLabel);
 
-                var label6 = new Label();
-                label6.Font = (Font)new FontTypeConverter().ConvertFromInvariantString("Micro");
-                label6.SetBinding(Label.TextProperty, new Binding("SecondValueDetails"));
-                label6.SetBinding(Label.TextColorProperty, new Binding("SecondAlarm", converter: (IValueConverter)FindResource("AlarmUnitTextColorConverter")));
-                label6.VerticalOptions = LayoutOptions.CenterAndExpand;
-                stackLayout3.Children.Add(label6);
+                var secondValueDetailsLabel = new Label();
+                secondValueDetailsLabel.Font = Font.SystemFontOfSize(NamedSize.Micro);
+                secondValueDetailsLabel.SetBinding(Label.TextProperty, new Binding("SecondValueDetails"));
+                secondValueDetailsLabel.SetBinding(Label.TextColorProperty, new Binding("SecondAlarm", converter: (IValueConverter)FindResource("AlarmUnitTextColorConverter")));
+                secondValueDetailsLabel.VerticalOptions = LayoutOptions.CenterAndExpand;
+                secondAlarmCell.Children.Add(secondValueDetailsLabel);
 
-                xamlRoot.Children.Add(stackLayout3);
+                grid.Children.Add(secondAlarmCell);
 
-                return xamlRoot;
+                return grid;
             }
 
             /// <summary>

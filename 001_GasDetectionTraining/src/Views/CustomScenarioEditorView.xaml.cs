@@ -12,11 +12,11 @@ namespace GasDetectionTraining.Views
 
         // The row templates of the editor list; the gas row builder looks its resources up in
         // this page.
-        private object LoadGasTemplate() => new bg { parentValues = new object[] { this } }.LoadDataTemplate();
+        private object LoadGasTemplate() => new GasRowTemplate { parentValues = new object[] { this } }.LoadDataTemplate();
 
         private object LoadAlarmTemplate() => new CustomScenarioEditorAlarmRow();
 
-        private sealed partial class bg
+        private sealed partial class GasRowTemplate
         {
             internal object[] parentValues;
         }

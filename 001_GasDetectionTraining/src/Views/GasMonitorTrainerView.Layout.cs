@@ -19,11 +19,6 @@ using GasDetectionTraining.Business.Domain;
 
 namespace GasDetectionTraining.Views {
     public partial class GasMonitorTrainerView : ContentPage, IDisposable {
-        GasMonitorTrainerViewModel _viewModel = null;
-        bool _exited = false;
-
-        bool disposedValue = false;
-
         /// <summary>
         /// Each behavior feeds one sensor list; BehaviorOne serves the live layout, BehaviorTwo the
         /// scenario layout.

@@ -9,7 +9,7 @@ namespace GasDetectionTraining.Views
     
     public partial class GasMonitorTrainerView : ContentPage, IDisposable
     {
-        private sealed partial class bj
+        private sealed partial class LiveGasRowTemplate
         {
             /// <summary>
             /// Builds one row of the gas list in code: a 60-unit-high grid of three equal columns,
@@ -79,7 +79,7 @@ namespace GasDetectionTraining.Views
 
                 var valueDetailsLabel = new Label ( )
                 {
-                    Font = ( Font ) new FontTypeConverter ( ).ConvertFromInvariantString ( "Micro" ) ,
+                    Font = Font.SystemFontOfSize ( NamedSize.Micro ) ,
                     VerticalOptions = LayoutOptions.CenterAndExpand ,
                 };
                 valueDetailsLabel.SetBinding ( Label.TextProperty , new Binding ( "ActualValueDetails" ) );

@@ -11,7 +11,7 @@ namespace GasDetectionTraining.Views
 {
     public partial class GasMonitorTrainerView : ContentPage
     {
-        private sealed partial class bm
+        private sealed partial class ScenarioAlarmRowTemplate
         {
             internal object LoadDataTemplate()
             {

@@ -33,20 +33,20 @@ namespace GasDetectionTraining.Views
 
         // The row templates of the live and the scenario list; the nested builders look their
         // resources up in this page.
-        private object LoadLiveGasTemplate() => new bj { parentValues = new object[] { this } }.LoadDataTemplate();
+        private object LoadLiveGasTemplate() => new LiveGasRowTemplate { parentValues = new object[] { this } }.LoadDataTemplate();
 
         private object LoadLiveAlarmTemplate() => LoadAlarmDataTemplate();
 
         private object LoadScenarioGasTemplate() => new GasMonitorTrainerScenarioGasRow();
 
-        private object LoadScenarioAlarmTemplate() => new bm { parentValues = new object[] { this } }.LoadDataTemplate();
+        private object LoadScenarioAlarmTemplate() => new ScenarioAlarmRowTemplate { parentValues = new object[] { this } }.LoadDataTemplate();
 
-        private sealed partial class bj
+        private sealed partial class LiveGasRowTemplate
         {
             internal object[] parentValues;
         }
 
-        private sealed partial class bm
+        private sealed partial class ScenarioAlarmRowTemplate
         {
             internal object[] parentValues;
         }

@@ -16,7 +16,7 @@ namespace GasDetectionTraining.Views
                 var gasNameLabel = new Label
                 {
                     BackgroundColor = (Color)Application.Current.Resources["LabelDebugBackground"],
-                    FontSize = (double)new FontSizeConverter().ConvertFromInvariantString("12"),
+                    FontSize = 12,
                     LineBreakMode = LineBreakMode.NoWrap,
                     VerticalOptions = LayoutOptions.Center,
                     FontFamily = new OnPlatform<string>
@@ -32,7 +32,7 @@ namespace GasDetectionTraining.Views
                 var valueLabel = new Label
                 {
                     BackgroundColor = (Color)Application.Current.Resources["LabelDebugBackground"],
-                    FontSize = (double)new FontSizeConverter().ConvertFromInvariantString("12"),
+                    FontSize = 12,
                     HorizontalOptions = LayoutOptions.EndAndExpand,
                     FontFamily = new OnPlatform<string>
                     {
@@ -59,7 +59,7 @@ namespace GasDetectionTraining.Views
                 var unitLabel = new Label
                 {
                     BackgroundColor = (Color)Application.Current.Resources["LabelDebugBackground"],
-                    FontSize = (double)new FontSizeConverter().ConvertFromInvariantString("12"),
+                    FontSize = 12,
                     HorizontalOptions = LayoutOptions.End,
                     FontFamily = new OnPlatform<string>
                     {
@@ -92,13 +92,13 @@ namespace GasDetectionTraining.Views
                     ColumnDefinitions =
                     {
                         new ColumnDefinition(),
-                        new ColumnDefinition{ Width = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("Auto") },
+                        new ColumnDefinition{ Width = GridLength.Auto },
                         new ColumnDefinition(),
                     },
                     RowDefinitions =
                     {
-                        new RowDefinition{ Height = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("Auto") },
-                        new RowDefinition{ Height = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("Auto") },
+                        new RowDefinition{ Height = GridLength.Auto },
+                        new RowDefinition{ Height = GridLength.Auto },
                     },
                 };
                 // The grid's own row comes from the item's GasRow, so it only takes effect when
