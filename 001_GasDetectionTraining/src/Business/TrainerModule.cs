@@ -150,7 +150,7 @@ namespace GasDetectionTraining.Business {
         GasValueChanged?.Invoke(PhaseMode.Next, p.Key, p.Value, _gasMonitorState.GetAlarm(p.Key, p.Value));
       }
 
-      ChangeDevicAlarmValueAsync(PhaseMode.Next, scenario.Phases[0].DeviceAlarm);
+      ChangeDeviceAlarmValueAsync(PhaseMode.Next, scenario.Phases[0].DeviceAlarm);
     }
 
     public void ToggleScenarioState() {
@@ -224,7 +224,7 @@ namespace GasDetectionTraining.Business {
           TaskExtensions.Completed;
     }
 
-    public Task ChangeDevicAlarmValueAsync(PhaseMode mode, GasMonitorAlarm newAlarm) {
+    public Task ChangeDeviceAlarmValueAsync(PhaseMode mode, GasMonitorAlarm newAlarm) {
       if (_gasMonitor == null) {
         throw new InvalidOperationException("no training is running");
       }
@@ -502,7 +502,7 @@ namespace GasDetectionTraining.Business {
 
       // At phase end the device alarm set by hand while not playing wins; otherwise it falls back
       // to none before the phase's own alarm is applied below.
-      await ChangeDevicAlarmValueAsync(PhaseMode.Actual, _fixedAlarm ?? GasMonitorAlarm.None);
+      await ChangeDeviceAlarmValueAsync(PhaseMode.Actual, _fixedAlarm ?? GasMonitorAlarm.None);
       if (cancellationToken.IsCancellationRequested) {
         return;
       }
@@ -512,8 +512,8 @@ namespace GasDetectionTraining.Business {
       // Advancing past the last phase wraps to the first.
       this._currentPhase = _scenario.Phases[_scenario.Phases.Count > index + 1 ? index + 1 : 0];
       next = _currentPhase.Values.ToDictionary(p => p.Key, p => _fixedGases.ContainsKey(p.Key) ? _fixedGases[p.Key] : p.Value);
-      ChangeDevicAlarmValueAsync(PhaseMode.Actual, _scenario.Phases[index].DeviceAlarm);
-      ChangeDevicAlarmValueAsync(PhaseMode.Next, _scenario.Phases[_scenario.Phases.Count > index + 1 ? index + 1 : 0].DeviceAlarm);
+      ChangeDeviceAlarmValueAsync(PhaseMode.Actual, _scenario.Phases[index].DeviceAlarm);
+      ChangeDeviceAlarmValueAsync(PhaseMode.Next, _scenario.Phases[_scenario.Phases.Count > index + 1 ? index + 1 : 0].DeviceAlarm);
 
       PhasePlayingChanged?.Invoke(false);
       PhaseChanged?.Invoke(_scenario.Phases.IndexOf(_currentPhase) + 1);

@@ -68,7 +68,7 @@ namespace GasDetectionTraining.ViewModels
 
         public ImageSource AlarmImage { get; private set; }
 
-        public ImageSource AcknolageImageXam3500_8000 { get; private set; }
+        public ImageSource AcknowledgeImageXam3500_8000 { get; private set; }
 
         public ImageSource ZoomImageSource
         {
@@ -147,7 +147,7 @@ namespace GasDetectionTraining.ViewModels
             _pacLabelHandler = new PacFlLabelHandler(this);
             _pacLabelHandler.TextChanged += OnTopLeftLabelTextChanged;
             _pacLabelHandler.AlarmChanged += OnAlarmTextChanged;
-            _pacLabelHandler.ValueChanged += OnFacFlValueChanged;
+            _pacLabelHandler.ValueChanged += OnPacFlValueChanged;
             _pacLabelHandler.UnitChanged += OnPacFlUnitChanged;
         }
 
@@ -156,7 +156,7 @@ namespace GasDetectionTraining.ViewModels
             PacFlUnit = unit;
         }
 
-        private void OnFacFlValueChanged(string pacValue)
+        private void OnPacFlValueChanged(string pacValue)
         {
             PacFlValue = pacValue;
         }
@@ -333,7 +333,7 @@ namespace GasDetectionTraining.ViewModels
                     AlarmImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_3500_alarm.png", typeof(App).Assembly);
                     AliveImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_3500_alive.png", typeof(App).Assembly);
                     WarningImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_3500_warning.png", typeof(App).Assembly);
-                    AcknolageImageXam3500_8000 = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Misc.Xam3500_8000_btn_ok.png", typeof(App).Assembly);
+                    AcknowledgeImageXam3500_8000 = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Misc.Xam3500_8000_btn_ok.png", typeof(App).Assembly);
                     ZoomInImageSource = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Misc.zoom_in.png", typeof(App).Assembly);
                     ZoomOutImageSource = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Misc.zoom_out.png", typeof(App).Assembly);
                     ZoomImageSource = ZoomInImageSource;
@@ -344,7 +344,7 @@ namespace GasDetectionTraining.ViewModels
                     AlarmImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_8000_alarm.png", typeof(App).Assembly);
                     AliveImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_8000_alive.png", typeof(App).Assembly);
                     WarningImage = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Devices.xam_8000_warning.png", typeof(App).Assembly);
-                    AcknolageImageXam3500_8000 = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Misc.Xam3500_8000_btn_ok.png", typeof(App).Assembly);
+                    AcknowledgeImageXam3500_8000 = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Misc.Xam3500_8000_btn_ok.png", typeof(App).Assembly);
                     ZoomInImageSource = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Misc.zoom_in.png", typeof(App).Assembly);
                     ZoomOutImageSource = ImageSource.FromResource("GasDetectionTraining.Resources.Images.Misc.zoom_out.png", typeof(App).Assembly);
                     ZoomImageSource = ZoomInImageSource;
@@ -473,7 +473,7 @@ namespace GasDetectionTraining.ViewModels
             OnPropertyChanged(nameof(NormalImage));
             OnPropertyChanged(nameof(AlarmImage));
             OnPropertyChanged(nameof(AliveImage));
-            OnPropertyChanged(nameof(AcknolageImageXam3500_8000));
+            OnPropertyChanged(nameof(AcknowledgeImageXam3500_8000));
             OnPropertyChanged(nameof(ZoomButtonBounds));
             OnPropertyChanged(nameof(DeviceMinimalSize));
             OnPropertyChanged(nameof(WarningImage));
@@ -626,7 +626,7 @@ namespace GasDetectionTraining.ViewModels
             {
                 // Acknowledging is blocked while any gas at the current maximum level has that
                 // level set as not acknowledgeable in its GasConfiguration.
-                IsAlarmAcknowledgeable = !Gases.Any(IsAcknowledgeable);
+                IsAlarmAcknowledgeable = !Gases.Any(BlocksAcknowledgement);
             }
 
             // When acknowledging is no longer possible, an earlier acknowledgement is dropped.
@@ -640,7 +640,7 @@ namespace GasDetectionTraining.ViewModels
             AcknowledgeAlarm.ChangeCanExecute();
         }
 
-        private bool IsAcknowledgeable(GasItem g)
+        private bool BlocksAcknowledgement(GasItem g)
         {
             // Only gases at the overall maximum level are checked, an O2 gas at A1 as one at A2.
             if ((g.Gas == Gas.O2 && g.Alarm == SensorAlarm.A1 ? SensorAlarm.A2 : g.Alarm) != MaxSensorAlarm)
@@ -648,8 +648,6 @@ namespace GasDetectionTraining.ViewModels
                 return false;
             }
 
-            // A true result here means this gas blocks acknowledgement, which is the opposite of
-            // what the method name suggests.
             if (MaxSensorAlarm == SensorAlarm.A1 && !g.GasConfiguration.IsA1Acknowledgeable)
             {
                 return true;

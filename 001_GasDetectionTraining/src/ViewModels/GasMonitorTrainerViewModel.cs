@@ -30,7 +30,7 @@ namespace GasDetectionTraining.ViewModels
 
         private Training.GasMonitor _gasMonitor;
 
-        public bool CanEditorOpended = true;
+        public bool CanEditorOpened = true;
 
         /// <summary>
         /// Events start with an empty handler so they can be raised without a null check, even when
@@ -125,10 +125,10 @@ namespace GasDetectionTraining.ViewModels
             () => IsScenarioEnabled);
 
             // Value and alarm editing is blocked while a phase is running or while
-            // CanEditorOpended is false. The command then does nothing and raises no event.
+            // CanEditorOpened is false. The command then does nothing and raises no event.
             ChangeActualValue = new Command<SensorWrapper>((sensor) =>
             {
-                if (!IsPhaseRunning && CanEditorOpended)
+                if (!IsPhaseRunning && CanEditorOpened)
                 {
                     HandleChangeValue(Training.PhaseMode.Actual, sensor.Sensor, sensor.ActualValue);
                 }
@@ -136,7 +136,7 @@ namespace GasDetectionTraining.ViewModels
 
             ChangeNextValue = new Command<SensorWrapper>((sensor) =>
             {
-                if (!IsPhaseRunning && CanEditorOpended)
+                if (!IsPhaseRunning && CanEditorOpened)
                 {
                     HandleChangeValue(Training.PhaseMode.Next, sensor.Sensor, sensor.NextValue);
                 }
@@ -144,7 +144,7 @@ namespace GasDetectionTraining.ViewModels
 
             ChangeActualMonitorAlarm = new Command<AlarmWrapper>((alarm) =>
             {
-                if (!IsPhaseRunning && CanEditorOpended)
+                if (!IsPhaseRunning && CanEditorOpened)
                 {
                     HandleChangeAlarm(Training.PhaseMode.Actual, alarm.ActualAlarm);
                 }
@@ -152,7 +152,7 @@ namespace GasDetectionTraining.ViewModels
 
             ChangeNextMonitorAlarm = new Command<AlarmWrapper>((alarm) =>
             {
-                if (!IsPhaseRunning && CanEditorOpended)
+                if (!IsPhaseRunning && CanEditorOpened)
                 {
                     HandleChangeAlarm(Training.PhaseMode.Next, alarm.NextAlarm);
                 }

@@ -196,7 +196,7 @@ namespace GasDetectionTraining.ViewModels
             {
                 // The editor flag stays false until the editor closes by cancel, send or
                 // suspension, so a second editor cannot open over the first.
-                gasMonitorTrainer.CanEditorOpended = false;
+                gasMonitorTrainer.CanEditorOpened = false;
                 gasEditor.Title = sensor.Gas.LocalizedString();
                 gasEditor.Mode = mode;
                 gasEditor.Gas = sensor.Gas;
@@ -210,7 +210,7 @@ namespace GasDetectionTraining.ViewModels
                 gasEditor.Precision = sensor.Precision;
                 gasEditor.Digits = sensor.Digits;
                 gasEditor.ActualValue = value;
-                // A failed push of the gas editor is swallowed, which leaves CanEditorOpended
+                // A failed push of the gas editor is swallowed, which leaves CanEditorOpened
                 // false until the editor is suspended.
                 try
                 {
@@ -223,7 +223,7 @@ namespace GasDetectionTraining.ViewModels
             gasMonitorTrainer.OpenedTrainingForStudents += () => _ = PushModalAsync(waitForStudents);
             gasMonitorTrainer.HandleChangeAlarm += async (mode, alarm) =>
             {
-                gasMonitorTrainer.CanEditorOpended = false;
+                gasMonitorTrainer.CanEditorOpened = false;
                 alarmEditor.Mode = mode;
                 alarmEditor.Alarm = alarm;
                 await PushModalAsync(alarmEditor);
@@ -236,7 +236,7 @@ namespace GasDetectionTraining.ViewModels
                 if (canClosePopUp)
                 {
                     canClosePopUp = false;
-                    gasMonitorTrainer.CanEditorOpended = true;
+                    gasMonitorTrainer.CanEditorOpened = true;
                     businessLogic.StopScenario();
                     businessLogic.StopTraining();
                     waitForStudents.IsTrainingStarted = false;
@@ -284,7 +284,7 @@ namespace GasDetectionTraining.ViewModels
                 {
                     canClosePopUp = false;
                     await PopModalAsync();
-                    gasMonitorTrainer.CanEditorOpended = true;
+                    gasMonitorTrainer.CanEditorOpened = true;
                     canClosePopUp = true;
                 }
             };
@@ -298,7 +298,7 @@ namespace GasDetectionTraining.ViewModels
                     // going out.
                     await businessLogic.ChangeGasValueAsync(gasEditor.Mode, gas, newValue);
                     await PopModalAsync();
-                    gasMonitorTrainer.CanEditorOpended = true;
+                    gasMonitorTrainer.CanEditorOpened = true;
                     canClosePopUp = true;
                 }
 
@@ -309,7 +309,7 @@ namespace GasDetectionTraining.ViewModels
                 {
                     canClosePopUp = false;
                     await PopModalAsync();
-                    gasMonitorTrainer.CanEditorOpended = true;
+                    gasMonitorTrainer.CanEditorOpened = true;
                     canClosePopUp = true;
                 }
             };
@@ -320,17 +320,17 @@ namespace GasDetectionTraining.ViewModels
                     canClosePopUp = false;
                     // This follows the same order as the gas send: the change is sent, the editor
                     // is popped, and only then is editing allowed again.
-                    await businessLogic.ChangeDevicAlarmValueAsync(alarmEditor.Mode, newAlarm);
+                    await businessLogic.ChangeDeviceAlarmValueAsync(alarmEditor.Mode, newAlarm);
                     await PopModalAsync();
-                    gasMonitorTrainer.CanEditorOpended = true;
+                    gasMonitorTrainer.CanEditorOpened = true;
                     canClosePopUp = true;
                 }
 
             };
             // Suspension also unlocks editing, which covers the editor being dismissed without the
             // cancel or send handlers.
-            alarmEditor.Suspended += () => gasMonitorTrainer.CanEditorOpended = true;
-            gasEditor.Suspended += () => gasMonitorTrainer.CanEditorOpended = true;
+            alarmEditor.Suspended += () => gasMonitorTrainer.CanEditorOpened = true;
+            gasEditor.Suspended += () => gasMonitorTrainer.CanEditorOpened = true;
 
             chooseGasMonitor.UseGasMonitors(Repository.GasMonitors);
             // The list of monitors is rebuilt whenever the repository saves.

@@ -169,7 +169,7 @@ namespace GasDetectionTraining.Views
             AbsoluteLayout.SetLayoutBounds(zoomAcknowledgeImage, new Rectangle(0.5, 0.775, 35, 35));
             AbsoluteLayout.SetLayoutFlags(zoomAcknowledgeImage, AbsoluteLayoutFlags.PositionProportional);
             zoomAcknowledgeImage.SetBinding(VisualElement.IsVisibleProperty, "IsZoomMode");
-            zoomAcknowledgeImage.SetBinding(Image.SourceProperty, "AcknolageImageXam3500_8000");
+            zoomAcknowledgeImage.SetBinding(Image.SourceProperty, "AcknowledgeImageXam3500_8000");
             zoomAcknowledgeImage.GestureRecognizers.Add(CreateAcknowledgeTap());
             Children.Add(zoomAcknowledgeImage);
 

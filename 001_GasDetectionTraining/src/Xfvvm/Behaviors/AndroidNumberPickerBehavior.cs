@@ -202,7 +202,7 @@ namespace GasDetectionTraining.Xfvvm.Behaviors
 				if (numberPicker != null)
 				{
 					numberPicker.OnNumberPickerIdle -= OnIdle;
-					numberPicker.PropertyChanged -= OnPorpertyChanged;
+					numberPicker.PropertyChanged -= OnWheelPropertyChanged;
 					numberPicker.OnScrollStarted -= OnScrollStarted;
 				}
 			}
@@ -217,7 +217,7 @@ namespace GasDetectionTraining.Xfvvm.Behaviors
 				{
 					numberPicker.OnNumberPickerIdle += OnIdle;
 					numberPicker.OnScrollStarted += OnScrollStarted;
-					numberPicker.PropertyChanged += OnPorpertyChanged;
+					numberPicker.PropertyChanged += OnWheelPropertyChanged;
 				}
 			}
 		}
@@ -239,7 +239,7 @@ namespace GasDetectionTraining.Xfvvm.Behaviors
 			_state = PickerState.Interaction;
 		}
 
-		void OnPorpertyChanged(object sender, PropertyChangedEventArgs e)
+		void OnWheelPropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
 
 			var uiDecimal = CreateValueFromView(_wheels, Precision);
@@ -255,7 +255,7 @@ namespace GasDetectionTraining.Xfvvm.Behaviors
 			}
 		}
 
-		internal static bool CoersionNeededDueToIncrement(decimal value, decimal increment, decimal? minimum, out decimal newValue)
+		internal static bool CoercionNeededDueToIncrement(decimal value, decimal increment, decimal? minimum, out decimal newValue)
 		{
 			// Snaps to the nearest multiple of increment counted from minimum, or from zero when
 			// minimum is null. For example, value 7, increment 5, minimum 1 gives 6. Increment
@@ -295,19 +295,19 @@ namespace GasDetectionTraining.Xfvvm.Behaviors
 			});
 		}
 
-		void SetValueWhenThreadIsIdle(decimal uis)
+		void SetValueWhenThreadIsIdle(decimal valueFromUi)
 		{
 			// Wheels are reset to the current Value first. Setting Value to the corrected number
 			// then refills them only if it differs, so the wheels show the right digits either
 			// way.
-			if (CoersionNeeded(uis, Minimum, Maximum, Increment, out decimal correctValue))
+			if (CoercionNeeded(valueFromUi, Minimum, Maximum, Increment, out decimal correctValue))
 			{
 				FillChildren(Value, _wheels);
 				Value = correctValue;
 			}
 			else
 			{
-				Value = uis;
+				Value = valueFromUi;
 			}
 			// Applying a value ends any interaction and clears the scroll counter.
 			_interactionStack = 0;
@@ -337,7 +337,7 @@ namespace GasDetectionTraining.Xfvvm.Behaviors
 		}
 
 
-		bool CoersionNeeded(decimal value, decimal? minimum, decimal? maximum, decimal increment, out decimal coercedValue)
+		bool CoercionNeeded(decimal value, decimal? minimum, decimal? maximum, decimal increment, out decimal coercedValue)
 		{
 			// Maximum is checked before minimum. A clamped value is returned as is, without
 			// increment snapping.
@@ -356,7 +356,7 @@ namespace GasDetectionTraining.Xfvvm.Behaviors
 				}
 
 			// Snapping reads the Increment and Minimum properties, not the parameters.
-			if (CoersionNeededDueToIncrement(value, Increment, Minimum, out coercedValue))
+			if (CoercionNeededDueToIncrement(value, Increment, Minimum, out coercedValue))
 				return true;
 
 			coercedValue = value;
@@ -366,19 +366,19 @@ namespace GasDetectionTraining.Xfvvm.Behaviors
 
 	class ElementPackage
 	{
-		static int WIDHT_IN_PX = 40;
-		static int COMMA_WIDHT_IN_PX = 10;
+		static int WIDTH_IN_PX = 40;
+		static int COMMA_WIDTH_IN_PX = 10;
 		public ElementPackage()
 		{
 			View = new Label { Text = NumberFormatInfo.CurrentInfo.NumberDecimalSeparator, HorizontalOptions = LayoutOptions.Center, VerticalOptions = LayoutOptions.Center };
-			ColumnWidth = COMMA_WIDHT_IN_PX;
+			ColumnWidth = COMMA_WIDTH_IN_PX;
 		}
 
 		public ElementPackage(int number)
 		{
 			// Each wheel holds a single digit from 0 to 9.
 			View = new NumberPicker { Minimum = decimal.Zero, Maximum = 9, Value = number, Digits = 1, Precision = 0 };
-			ColumnWidth = WIDHT_IN_PX;
+			ColumnWidth = WIDTH_IN_PX;
 		}
 		public View View { get; set; }
 		public double ColumnWidth { get; set; }
