@@ -11,6 +11,7 @@
 //
 // </auto-generated>
 //------------------------------------------------------------------------------
+#pragma warning disable 1591
 
 namespace GasDetectionTraining.Droid {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "13.2.2.120")]
@@ -18,19 +19,14 @@ namespace GasDetectionTraining.Droid {
         static Resource() {
             Android.Runtime.ResourceIdManager.UpdateIdValues();
         }
+
+        public partial class Style {
+            static Style() {
+                global::Android.Runtime.ResourceIdManager.UpdateIdValues ();
+            }
+
+            private Style () {}
+        }
     }
 }
 #pragma warning restore 1591
-#pragma warning disable 1591
-
-namespace GasDetectionTraining.Droid {
-	public partial class Resource {
-		public partial class Style {
-			static Style() {
-				global::Android.Runtime.ResourceIdManager.UpdateIdValues ();
-			}
-
-			private Style () {}
-		}
-	}
-}
